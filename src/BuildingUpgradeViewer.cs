@@ -77,7 +77,7 @@ public class BuildingUpgradeViewer : MonoBehaviour {
 		instance = null;
 	}
 
-	public void Show(BuildingModel _model, MapTile _tile, Action CancelHandler) {
+	public void Show(BuildingModel _model, MapTile _tile, Action CancelHandler = null) {
 		
 		// A second Show while the panel is visible is ignored, so the panel must be hidden before
 		// another building is shown.

@@ -98,9 +98,9 @@ public class FirewallManager : MonoBehaviour
 
                     foreach ( MapTile _bannedReligionTiles in religionsToTiles[_religion] )
                     {
-                        foreach ( MapTile _neighbour in _bannedReligionTiles.UnRestrictedNeighbours )
+                        foreach ( MapTile _neighbour in _bannedReligionTiles.GetNeighbours() )
                         {
-                            if ( _neighbour.TerrainType == TerrainType.WATER )
+                            if ( _neighbour.IsWater() )
                             {
                                 continue;
                             }

@@ -71,7 +71,7 @@ public class MapColors : MonoBehaviour {
 		return Color32.Lerp(_colors.fromColor, _colors.toColor, _strength);
 	}
 	
-	public static Color GetColorForReligion(int _religionIndex, float _strength)
+	public static Color GetColorForReligion(int _religionIndex, float _strength = 1f)
 	{
 		if(_strength > 0.5f)
 			_strength = _strength + (_strength-0.5f)*37.8f;

@@ -974,7 +974,7 @@ public class MapTile
         float _localStrengthNow = ReligionStrength - localBoost;
         if (_localStrengthNow <= 0) { _localStrengthNow = ReligionStrength; }
 
-        if(masterPlayer.type == PlayerType.AI)
+        if(masterPlayer.type == Player.cpuPlayer)
         {
             deltaGoldVal = _takings * (incomeRate + buildingsBoost.GetIncome() * 50) * ((_religions.GetReligionTribute(ReligionId) / 5) + 0.01f) * _localStrengthNow * 2.5f;
             deltaGoldVal = deltaGoldVal * masterPlayer.GoldCalcRatio;

@@ -35,6 +35,8 @@ public class Params
         return values[paramID];
     }
 
+    public float getVal(IDS paramID) { return values[(int)paramID]; }
+
     public float getAverage(int paramID)
     {
         return values[paramID] / sumCnt;

@@ -95,7 +95,7 @@ public static class TilesHelper
 		if (neighboursCnt == 0)
 		{
 			if (tile.Building != null &&
-			    tile.Building.ExpansionType != ExpansionType.None)
+			    tile.Building.ExpansionType != ExpansionType.NONE)
 				return true;
 			return false;
 		}

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public class WebServiceRequestsManager {
 
-	private static string actionFormat = "http://game-stats.example/religion/gamestats.php?action=";
+	private static string actionFormat = Environment.GetEnvironmentVariable("GAMESTATS_URL") ?? "http://game-stats.example/religion/gamestats.php?action=";
 
 	private Queue<AWebServiceAction> actionsQueue = new Queue<AWebServiceAction>();
 
@@ -26,6 +26,7 @@ public class WebServiceRequestsManager {
 	/// </summary>
 	/// <param name="_request">_request.</param>
 	public void AddRequest(AWebServiceAction _request) {
+		actionsQueue.Enqueue(_request);
 	}
 
 	/// <summary>

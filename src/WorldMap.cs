@@ -499,7 +499,7 @@ public class WorldMap : MonoBehaviour
 					ServerScoreManager.Instance.ReportScore(2, GameManager.Instance.DifficultySettings.GetPlayerDiffLevelsNormalized());
 				}
 
-				GooglePlayServicesWrapper.ReportScore(GameManager.Instance.Score.FinalScore, "LEADERBOARD_ID_PLACEHOLDER", null);
+				GooglePlayServicesWrapper.ReportScore(GameManager.Instance.Score.FinalScore);
 				GooglePlayServicesWrapper.ReportAchievement(GooglePlayServicesWrapper.GetAchievementLevelID(GameManager.Instance.Score.FinalDifficulty), 100f, null);
 			}
 		}

@@ -1,0 +1,144 @@
+// The example: does the engine's part for the game. It calls the game's scene setup, loads the "Preloader"
+// level, then runs frames of fixed length and turns typed commands into touches and clicks, as a player would.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+public class Host
+{
+	public const float Step = 1f / 30f;
+
+	readonly TextWriter output;
+
+	public Host(TextWriter output)
+	{
+		this.output = output;
+		SceneSetup.Register();
+		Application.LoadLevel("Preloader");
+		Engine.Run(1f, Step);
+	}
+
+	public static void Main()
+	{
+		Host host = new Host(Console.Out);
+		string line;
+		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null) host.Execute(line);
+		if (!Engine.QuitRequested) Application.Quit();
+	}
+
+	/// <summary>Runs one command line; an unknown or failed command is reported, not thrown.</summary>
+	public void Execute(string line)
+	{
+		string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0 || words[0].StartsWith("#")) return;
+		output.WriteLine("> " + line.Trim());
+		try
+		{
+			switch (words[0])
+			{
+				case "click": Click(Find(words[1])); break;
+				case "slide": Slide(Find(words[1]), Number(words[2])); break;
+				case "tap": Tap(words[1]); break;
+				case "drag": Drag(Number(words[1]), Number(words[2])); break;
+				case "pinch": Pinch(Number(words[1])); break;
+				case "wait": Engine.Run(Number(words[1]), Step); break;
+				case "show": Show(); break;
+				case "quit": Application.Quit(); break;
+				default: output.WriteLine("unknown command: " + words[0]); break;
+			}
+		}
+		catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is FormatException)
+		{
+			output.WriteLine(e.Message);
+		}
+	}
+
+	static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
+
+	static IEnumerable<GameObject> Active { get { return Engine.SceneObjects.Where(go => go.activeInHierarchy); } }
+
+	static string PathOf(GameObject go)
+	{
+		return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+	}
+
+	/// <summary>The active object whose name, or the '/'-joined tail of whose path, is the given one.</summary>
+	public static GameObject Find(string name)
+	{
+		GameObject found = Active.FirstOrDefault(go => go.name == name || PathOf(go).EndsWith("/" + name));
+		if (found == null) throw new ArgumentException("no active object " + name);
+		return found;
+	}
+
+	/// <summary>A UI click: the tutorial's gate first, then OnClick as NGUI's UICamera sends it.</summary>
+	public void Click(GameObject target)
+	{
+		if (GameManager.Instance == null || GameManager.Instance.VerifyGUIClicked(target))
+			target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+		else output.WriteLine("click on " + target.name + " refused");
+		Engine.Frame(Step);
+	}
+
+	public void Slide(GameObject target, float value)
+	{
+		UIProgressBar bar = target.GetComponent<UIProgressBar>();
+		if (bar == null) throw new ArgumentException(target.name + " is not a slider");
+		bar.value = value;
+		Engine.Frame(Step);
+	}
+
+	/// <summary>A touch pressed, held a moment and released at the screen point of a tile (by number) or an object.</summary>
+	public void Tap(string target)
+	{
+		int tile;
+		GameObject go = int.TryParse(target, out tile)
+			? Active.FirstOrDefault(o => o.layer == LayersDefined.MAP && o.name == target)
+			: Find(target);
+		if (go == null) throw new ArgumentException("no tile " + target);
+		Vector3 point = Camera.main.WorldToScreenPoint(go.transform.position);
+		if (point.z <= 0 || point.x < 0 || point.y < 0 || point.x > Screen.width || point.y > Screen.height)
+			throw new ArgumentException(target + " is not in view");
+		for (int i = 0; i < 4; i++) Touch(point);
+		Touch();
+	}
+
+	public void Drag(float dx, float dy)
+	{
+		Vector2 start = new Vector2(Screen.width / 2f, Screen.height / 2f);
+		for (int i = 0; i <= 10; i++) Touch(start + new Vector2(dx, dy) * (i / 10f));
+		Touch();
+	}
+
+	public void Pinch(float distance)
+	{
+		Vector2 center = new Vector2(Screen.width / 2f, Screen.height / 2f);
+		for (int i = 0; i <= 10; i++)
+		{
+			Vector2 half = new Vector2(50f + distance * i / 20f, 0f);
+			Touch(center - half, center + half);
+		}
+		Touch();
+	}
+
+	static void Touch(params Vector2[] fingers)
+	{
+		Input.SetTouches(fingers);
+		Engine.Frame(Step);
+	}
+
+	/// <summary>Prints each active label's text, each active button's path and the HUD's counters.</summary>
+	public void Show()
+	{
+		foreach (GameObject go in Active.ToList())
+		{
+			UILabel label = go.GetComponent<UILabel>();
+			if (label != null && label.text.Length > 0) output.WriteLine("label " + PathOf(go) + ": " + label.text.Replace("\n", " | "));
+			if (go.GetComponent<UIButton>() != null) output.WriteLine("button " + PathOf(go));
+		}
+		output.WriteLine("HUD: " + string.Join(", ", new[] { "dayLabel", "goldLabel", "godTokensLabel" }.Select(n =>
+			n + " " + Engine.SceneObjects.Where(go => go.name == n).Select(go => go.GetComponent<UILabel>().text).FirstOrDefault())));
+	}
+}

@@ -1,0 +1,50 @@
+/*
+ * The main level's buildings menu as the scene held it: the categories button and table that BuildingsManager
+ * slides in and out, its category and building views (prefabs it copies per category and building), the
+ * destroyed building prefab, the buildings data (Resources/Buildings.json) and the upgrade viewer.
+ */
+using UnityEngine;
+
+public static class BuildingsSetup
+{
+    public static BuildingsManager Build(Transform _ui, UIRoot _root, HUDController _hud)
+    {
+        BuildingsManager _manager = SceneSetup.Make<BuildingsManager>("Buildings", _ui);
+        _manager.destroyedBuildingReference = SceneSetup.Prefab<DestroyedBuilding>("DestroyedBuilding");
+        _manager.buildingModelReference = SceneSetup.Prefab<BuildingView>("BuildingView");
+        _manager.smallScreenBuildingModelReference = _manager.buildingModelReference;
+        SceneSetup.Set(_manager, "root", _root);
+        SceneSetup.Set(_manager, "buildingsData", Resources.Load<BuildingsDataHolder>("Buildings"));
+        SceneSetup.Set(_manager, "categoryViewReference", Engine.MakeAsset(() =>
+        {
+            BuildingsCategoryView _view = SceneSetup.Make<BuildingsCategoryView>("BuildingsCategoryView", null);
+            SceneSetup.Field<UIPanel>(_view, "buildingsPanel").gameObject.AddComponent<UIScrollView>();
+            UIScrollBar _scrollBar = SceneSetup.Field<UIScrollBar>(_view, "scrollBar");
+            _scrollBar.foregroundWidget = SceneSetup.Make<UIWidget>("Foreground", _scrollBar.transform);
+            _scrollBar.backgroundWidget = SceneSetup.Make<UIWidget>("Background", _scrollBar.transform);
+            SceneSetup.Field<TweenScale>(_view, "scaleTween").enabled = false;
+            return _view;
+        }));
+
+        TweenPosition _tween = SceneSetup.Field<TweenPosition>(_manager, "categoriesTween");
+        _tween.enabled = false;
+        _tween.onFinished.Add(new EventDelegate(_manager, "TweenFinished"));
+        SceneSetup.Field(_manager, "categoriesTable", _tween.transform);
+        UIWidget _button = SceneSetup.Field<UIWidget>(_manager, "categoryButton");
+        SceneSetup.Button(_button.gameObject, null, null).onClick.Add(new EventDelegate(() => _manager.CategoryClicked(_button.gameObject)));
+        SceneSetup.Field<UISprite>(_manager, "categorySprite", _button.transform);
+
+        BuildingUpgradeViewer _upgrades = SceneSetup.Make<BuildingUpgradeViewer>("BuildingUpgradeViewer", _ui);
+        BuildingUpgradeItemView _item = SceneSetup.Prefab<BuildingUpgradeItemView>("BuildingUpgradeItemView");
+        SceneSetup.Set(_upgrades, "itemReference", _item);
+        SceneSetup.Set(_upgrades, "iPhoneItemReference", _item);
+
+        BuildingPreview _preview = SceneSetup.Make<BuildingPreview>("BuildingPreview", _ui);
+        GameObject _previewTween = SceneSetup.Field(_preview, "tween", null, false);
+        SceneSetup.Slide(_previewTween, 10, new Vector3(1000f, 0f, 0f), Vector3.zero);
+        SceneSetup.Slide(_previewTween, 9, Vector3.zero, new Vector3(1000f, 0f, 0f), _preview, "TweenFinished");
+        SceneSetup.Set(_preview, "cancelButton", SceneSetup.Button(_previewTween.transform, "CancelOperation", _preview, "CancelOperation").gameObject);
+        _hud.buildingPreview = _preview;
+        return _manager;
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Difficulty of a game, cycled in order by GameManager.
+/// </summary>
+public enum DifficultyLevel
+{
+    EASY,
+    NORMAL,
+    HARD
+}

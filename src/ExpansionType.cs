@@ -1,0 +1,8 @@
+public enum ExpansionType
+{
+    NONE,
+    NATURAL,
+    RADIAL,
+    DIRECTIONAL,
+    SPECIAL
+}

@@ -1,0 +1,6 @@
+public enum GUIPopupResult
+{
+    OK,
+    YES,
+    NO
+}

@@ -1,0 +1,5 @@
+public enum GUIPopupType
+{
+    OK,
+    YES_NO
+}

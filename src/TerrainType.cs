@@ -1,0 +1,5 @@
+public enum TerrainType
+{
+    LAND,
+    WATER
+}

@@ -1,0 +1,7 @@
+public enum WeaponType
+{
+    BOMB,
+    PLAGUE,
+    FIRESTORM,
+    ARMAGEDDON
+}

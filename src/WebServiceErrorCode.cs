@@ -1,0 +1,6 @@
+public enum WebServiceErrorCode
+{
+    NONE,
+    ERROR_CONNECTION,
+    ERROR_REQUEST
+}

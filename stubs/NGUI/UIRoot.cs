@@ -1,0 +1,7 @@
+// Stand-in for NGUI's UIRoot: only the members the game calls.
+using UnityEngine;
+
+public class UIRoot : MonoBehaviour
+{
+	public int manualHeight = 720;
+}

@@ -1,0 +1,12 @@
+// Stand-in for UnityEngine.Ray (Unity 4.x API): a start point and a unit direction.
+namespace UnityEngine
+{
+	public struct Ray
+	{
+		public Vector3 origin, direction;
+
+		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+
+		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
+	}
+}

@@ -1,0 +1,51 @@
+// Test helpers: the program as the host joins it (scene setup, "Preloader" level, typed commands),
+// with the saved settings kept in a file of the tests' own.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Play
+{
+    public readonly StringWriter Output = new StringWriter();
+    public readonly Host Host;
+
+    static Play()
+    {
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".prefs"));
+        Environment.SetEnvironmentVariable("GAMESTATS_URL", "http://127.0.0.1:9/gamestats.php?action=");
+    }
+
+    /// <summary>Starts the program afresh; with tutorialPlayed the tutorial is already behind the player.</summary>
+    public Play(bool tutorialPlayed = true)
+    {
+        PlayerPrefs.DeleteAll();
+        if (tutorialPlayed) PlayerPrefs.SetInt("TutorialPlayed", 1);
+        Host = new Host(Output);
+    }
+
+    public Play Do(params string[] commands)
+    {
+        foreach (string command in commands) Host.Execute(command);
+        return this;
+    }
+
+    public static bool IsActive(string name)
+    {
+        return Engine.SceneObjects.Any(go => go.name == name && go.activeInHierarchy);
+    }
+
+    public static T Find<T>(string name) where T : Component
+    {
+        return Host.Find(name).GetComponent<T>();
+    }
+
+    /// <summary>A new game up to the choice of the start tile.</summary>
+    public Play NewGame()
+    {
+        return Do("click StartGame", "wait 2", "click StartInfoClosed", "wait 1");
+    }
+}
