@@ -20,11 +20,23 @@ public class Play
     }
 
     /// <summary>Starts the program afresh; with tutorialPlayed the tutorial is already behind the player.</summary>
-    public Play(bool tutorialPlayed = true)
+    public Play(bool tutorialPlayed = true) : this(true, tutorialPlayed) { }
+
+    Play(bool fresh, bool tutorialPlayed)
     {
-        PlayerPrefs.DeleteAll();
-        if (tutorialPlayed) PlayerPrefs.SetInt("TutorialPlayed", 1);
+        Console.SetOut(Output);
+        if (fresh)
+        {
+            PlayerPrefs.DeleteAll();
+            if (tutorialPlayed) PlayerPrefs.SetInt("TutorialPlayed", 1);
+        }
         Host = new Host(Output);
+    }
+
+    /// <summary>Starts the program again with what it has kept.</summary>
+    public static Play Restart()
+    {
+        return new Play(false, false);
     }
 
     public Play Do(params string[] commands)
