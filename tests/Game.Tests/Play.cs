@@ -13,10 +13,14 @@ public class Play
     public readonly StringWriter Output = new StringWriter();
     public readonly Host Host;
 
+    /// <summary>The score server stand-in that the game talks to, on a free port, for the whole test run.</summary>
+    public static readonly ScoreServer Server = new ScoreServer();
+
     static Play()
     {
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".prefs"));
-        Environment.SetEnvironmentVariable("GAMESTATS_URL", "http://127.0.0.1:9/gamestats.php?action=");
+        Server.Start(0);
+        Environment.SetEnvironmentVariable("GAMESTATS_URL", "http://127.0.0.1:" + Server.Port + "/gamestats.php?action=");
     }
 
     /// <summary>Starts the program afresh; with tutorialPlayed the tutorial is already behind the player.</summary>
@@ -30,6 +34,8 @@ public class Play
             PlayerPrefs.DeleteAll();
             if (tutorialPlayed) PlayerPrefs.SetInt("TutorialPlayed", 1);
         }
+        // A new process: what the program before kept across level loads (DontDestroyOnLoad) is gone.
+        foreach (GameObject go in Engine.SceneObjects) UnityEngine.Object.DestroyImmediate(go);
         Host = new Host(Output);
     }
 
