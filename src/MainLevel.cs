@@ -27,6 +27,7 @@ public static class MainLevel
         BuildingsManager _buildings = BuildingsSetup.Build(_ui, _root, _hud);
         TreeViewController _tree = TreeSetup.Build(_ui);
         StatisticsManager _statistics = TreeSetup.BuildStatistics(_ui);
+        TreeSetup.BuildInfoLog(_ui);
         TutorialManager _tutorial = TutorialSetup.Build(_ui, _camera);
 
         GameObject _waterGlobe = SceneSetup.Make("WaterGlobe", null);

@@ -23,7 +23,10 @@ public static class WorldSetup
     {
         GodTokensManager _manager = SceneSetup.Make<GodTokensManager>("GodTokensManager", null);
         SceneSetup.Set(_manager, "tokenReference", SceneSetup.Interactive<GodToken>("GodToken"));
-        SceneSetup.Set(_manager, "tokenProbabilityRate", new AnimationCurve(new Keyframe(0f, 0.2f), new Keyframe(1f, 0.6f)));
+        SceneSetup.Set(_manager, "tokenProbabilityRate", new AnimationCurve(new Keyframe(0f, 0.3f), new Keyframe(1f, 0.6f)));
+        SceneSetup.Set(_manager, "curveSamplesTotal", 10000f);
+        SceneSetup.Set(_manager, "samplingFrequencySec", 3f);
+        SceneSetup.Set(_manager, "tokenDurationSec", 10f);
         return _manager;
     }
 

@@ -1,0 +1,205 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class TokensTreeLogTests
+{
+    /// <summary>A new game whose start tile (a free land tile in view, free land all round it) is accepted.</summary>
+    static Play Started()
+    {
+        Play play = new Play().NewGame();
+        MapTile tile = GameManager.Instance.Map.MapTiles.First(t => Tappable(t) && t.GetNeighbours().Concat(new[] { t }).All(n => !n.IsWater() && n.ReligionId == 0));
+        return play.Do("tap " + tile.ID, "click Accept");
+    }
+
+    /// <summary>A tile that a touch at its centre reaches first.</summary>
+    static bool Tappable(MapTile tile)
+    {
+        RaycastHit hit;
+        return InView(tile.Position) && Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(tile.Position)), out hit, 1000f, LayersMasks.MAP)
+            && hit.collider.GetComponent<HexTileTrigger>().Tile == tile;
+    }
+
+    /// <summary>On the globe's side that faces the camera, inside the screen.</summary>
+    static bool InView(Vector3 position)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(position);
+        return Vector3.Dot(position.normalized, Camera.main.transform.position.normalized) > 0.5f
+            && p.x > 50 && p.y > 50 && p.x < Screen.width - 50 && p.y < Screen.height - 50;
+    }
+
+    static string Text(string name) => Play.Find<UILabel>(name).text;
+
+    static string Day() => Engine.SceneObjects.First(g => g.name == "dayLabel").GetComponent<UILabel>().text;
+
+    static TreeViewObject Node(params int[] path)
+    {
+        TreeViewObject node = SceneSetup.Get<TreeViewObject>(TreeViewController.Instance, "rootNode");
+        foreach (int i in path) node = node.Children[i];
+        return node;
+    }
+
+    [Fact]
+    public void GodTokensAppearAndHoldingOneAddsAToken()
+    {
+        Play play = Started();
+        for (int i = 0; i < 300 && !(Play.IsActive("GodToken(Clone)") && InView(Host.Find("GodToken(Clone)").transform.position)); i++) play.Do("wait 1");
+        Assert.Equal(0, GameManager.Instance.ReligionsManager.GetReligionTokens(1));
+
+        play.Do("tap GodToken(Clone)", "wait 5");
+        Assert.Equal(1, GameManager.Instance.ReligionsManager.GetReligionTokens(1));
+        Assert.Equal("1", Text("godTokensLabel"));
+    }
+
+    [Fact]
+    public void FirewallsGoUpAlongTheReligionsTilesAndFlashTheSky()
+    {
+        Play play = Started();
+        string day = Day();
+        while (Day() == day) play.Do("wait 0.1");
+        play.Do("click Pause");
+        Color sky = SceneSetup.Get<Color>(Play.Find<FirewallManager>("FirewallManager"), "skyboxBaseColor");
+        bool flashed = false;
+        for (int i = 0; i < 30; i++)
+        {
+            play.Do("wait 0.1");
+            flashed |= RenderSettings.skybox.GetColor("_Tint").r != sky.r || RenderSettings.skybox.GetColor("_Tint").g != sky.g;
+        }
+        play.Do("wait 2");
+        GameObject[] walls = Engine.SceneObjects.Where(g => g.name == "Firewall(Clone)" && g.GetComponentInChildren<MeshRenderer>().enabled).ToArray();
+        play.Do("click ResumePause");
+        Assert.True(flashed);
+        Assert.Equal(sky.g, RenderSettings.skybox.GetColor("_Tint").g);
+
+        ReligionsManager religions = GameManager.Instance.ReligionsManager;
+        List<MapTile> owned = Enumerable.Range(1, religions.ReligionsCount - 1).SelectMany(r => religions.GetReligionTiles(r)).ToList();
+        int borders = owned.SelectMany(t => t.GetNeighbours().Where(n => !n.IsWater()).Select(n => System.Math.Min(t.ID, n.ID) + "-" + System.Math.Max(t.ID, n.ID))).Distinct().Count();
+        Assert.Equal(borders, walls.Length);
+        Assert.All(walls, w => Assert.Contains(owned, t => t.Position == w.transform.position));
+        Assert.All(walls, w => Assert.Equal(4, w.transform.GetChild(0).GetComponent<MeshFilter>().mesh.vertices.Length));
+    }
+
+    [Fact]
+    public void TreeViewPausesShowsANodeAndBuyingTakesTokensAndSetsTheReligion()
+    {
+        Play play = Started();
+        GameManager.Instance.ReligionsManager.AddReligionGodTokens(1, 3);
+        play.Do("wait 3", "click ToggleTreeView");
+        Assert.Equal(0f, GameTime.TimeScale);
+        Assert.Equal("3", Text("tokens"));
+
+        play.Do("click Zeal");
+        Assert.Equal("ZEAL", Text("title"));
+        Assert.Equal("Faith +10\n", Text("stats"));
+        Assert.Equal("2 / 3", Text("price"));
+        Assert.False(Play.IsActive("BuyCurrent"));
+
+        play.Do("click Faith", "click BuyCurrent", "click Zeal", "wait 1");
+        Assert.Equal("2", Text("tokens"));
+        Assert.True(Play.IsActive("BuyCurrent"));
+        Assert.True(Play.IsActive("Crusade"));
+
+        string day = Day();
+        play.Do("wait 2");
+        Assert.Equal(day, Day());
+        play.Do("click ToggleTreeView", "wait 3");
+        Assert.Equal(1f, GameTime.TimeScale);
+        Assert.NotEqual(day, Day());
+        Assert.Equal(2, GameManager.Instance.ReligionsManager.GetReligionTokens(1));
+        Assert.Equal(0.05f, GameManager.Instance.ReligionsManager.GetReligionStrength(1));
+        Assert.Equal(0.05f, GameManager.Instance.ReligionsManager.GetReligionPublicity(1));
+    }
+
+    [Fact]
+    public void TreeItemsAreBoughtOnlyUnlockedUnderAnOwnedParentAndWithEnoughTokens()
+    {
+        new Play();
+        TreeData tree = TreeViewController.Instance.GenerateTreeData();
+        tree.SetReligion(new Religion(2));
+        tree.SetForTree();
+        TreeDataItem root = Node().TreeItem, zeal = Node(0).TreeItem, crusade = Node(0, 0).TreeItem;
+
+        Assert.Equal(new[] { root }, tree.GetAllBuyable(10));
+        Assert.False(root.CanBeBought(0));
+        Assert.False(zeal.CanBeBought(10));
+        root.Buy();
+        Assert.Empty(tree.GetAllBuyable(1));
+        Assert.Equal(3, tree.GetAllBuyable(2).Count);
+        Assert.True(zeal.CanBeBought(2));
+        Assert.Equal(TreeDataItem.ItemStatus.LOCKED, crusade.Status);
+
+        zeal.UnlockChildren();
+        Assert.False(crusade.CanBeBought(10));
+    }
+
+    [Fact]
+    public void BuyingUnderABlockingNodeBlocksTheOtherPathsAndOnlyOwnedItemsCount()
+    {
+        new Play();
+        TreeData tree = TreeViewController.Instance.GenerateTreeData();
+        tree.SetReligion(new Religion(2));
+        tree.SetForTree();
+        Node().TreeItem.Buy();
+        Node(0).TreeItem.Buy();
+        Assert.Equal(new[] { 4, 4, 2, 2 }, tree.GetAllBuyable(10).SortByCost().Select(i => i.Cost));
+
+        Node(0, 0).TreeItem.Buy();
+        Assert.Equal(TreeDataItem.ItemStatus.BLOCKED, Node(0, 1).TreeItem.Status);
+        Assert.False(Node(0, 1).TreeItem.CanBeBought(10));
+        Assert.Equal(2, tree.GetAllBuyable(10).Count);
+
+        ReligionData data = tree.GetUpdatedReligionsData();
+        Assert.Equal(0.35f, data.strength, 5);
+        Assert.Equal(0f, data.happiness, 5);
+        Assert.Equal(0.05f, data.knowledge, 5);
+    }
+
+    [Fact]
+    public void StatisticsShowTheReligionsSharesAndClose()
+    {
+        Play play = Started().Do("wait 2", "click ShowStatistics", "wait 1");
+        Assert.Equal(0f, GameTime.TimeScale);
+        Assert.Equal("Your religion", Text("religionLabel"));
+        UISprite[] territory = SceneSetup.Get<PieChart>(StatisticsManager.Instance, "territoryChart").GetComponentsInChildren<UISprite>().Where(s => s.name.EndsWith("(Clone)")).ToArray();
+        Assert.Equal(GameManager.Instance.ReligionsManager.ReligionsCount - 1, territory.Length);
+        Assert.Equal(GameManager.Instance.ReligionsManager.GetReligionTiles(1).Count / (float)GameManager.Instance.Map.MapTilesWithoutWater.Count, territory[0].fillAmount);
+
+        play.Do("click CloseStatistics", "wait 1");
+        Assert.Equal(1f, GameTime.TimeScale);
+        Assert.False(SceneSetup.Get<GameObject>(StatisticsManager.Instance, "mainTween").activeSelf);
+        Assert.True(Play.IsActive("ShowStatistics"));
+    }
+
+    [Fact]
+    public void InfoLogListsTheEventsAndAClickShowsTheFadedEntries()
+    {
+        Play play = Started();
+        GameManager.Instance.ReligionsManager.AddReligionGodTokens(1, 1);
+        play.Do("wait 3", "click ToggleTreeView", "click BuyCurrent", "wait 1", "click ToggleTreeView", "click Save", "wait 3", "click Pause", "wait 6");
+        LogItem[] items = Play.Find<Transform>("logsNode").GetComponentsInChildren<LogItem>();
+        string[] texts = items.Select(i => SceneSetup.Get<UILabel>(i, "text")).Select(l => l.text + (l.color == MapColors.GetColorForReligion(1) ? " (yours)" : "")).ToArray();
+        Assert.Contains("Everything begins", texts);
+        Assert.Contains("Expanded Faith (yours)", texts);
+        Assert.Contains("Parameters expanded (yours)", texts);
+        Assert.Contains("Game saved", texts);
+        Assert.All(items, i => Assert.Equal(0f, SceneSetup.Get<UISprite>(i, "mainAlphaSprite").alpha));
+
+        play.Do("click logsNode");
+        Assert.All(items, i => Assert.True(SceneSetup.Get<UISprite>(i, "mainAlphaSprite").alpha > 0.9f));
+        play.Do("click ResumePause");
+    }
+
+    [Fact]
+    public void GoldTokensAndDaysInfoButtonsShowTheirTexts()
+    {
+        Play play = Started();
+        foreach (string info in new[] { "Gold", "Tokens", "Days" })
+        {
+            play.Do("click Show" + info + "Info");
+            Assert.Equal(SceneSetup.Get<string>(HUDController.Instance, info.ToLower() + "Info"), Text("infoLabel"));
+            play.Do("click Close", "wait 1");
+            Assert.False(Play.IsActive("infoLabel"));
+        }
+    }
+}
