@@ -101,6 +101,9 @@ public class Host
 		Vector3 point = Camera.main.WorldToScreenPoint(go.transform.position);
 		if (point.z <= 0 || point.x < 0 || point.y < 0 || point.x > Screen.width || point.y > Screen.height)
 			throw new ArgumentException(target + " is not in view");
+		RaycastHit hit;
+		if (Physics.Raycast(Camera.main.ScreenPointToRay(point), out hit, float.MaxValue, 1 << go.layer) && hit.collider.gameObject != go)
+			throw new ArgumentException(target + " is not in view: " + hit.collider.name + " is in front of it");
 		for (int i = 0; i < 4; i++) Touch(point);
 		Touch();
 	}

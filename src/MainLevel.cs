@@ -27,6 +27,7 @@ public static class MainLevel
         BuildingsManager _buildings = BuildingsSetup.Build(_ui, _root, _hud);
         TreeViewController _tree = TreeSetup.Build(_ui);
         StatisticsManager _statistics = TreeSetup.BuildStatistics(_ui);
+        BuildInfoLog(_ui);
         TutorialManager _tutorial = TutorialSetup.Build(_ui, _camera);
 
         GameObject _waterGlobe = SceneSetup.Make("WaterGlobe", null);
@@ -114,6 +115,29 @@ public static class MainLevel
         return _camera;
     }
 
+    /// <summary>
+    /// The info log: its first child is the panel it slides away, holding the node the log items go under.
+    /// </summary>
+    private static void BuildInfoLog(Transform _ui)
+    {
+        InfoLog _log = Make<InfoLog>("InfoLog", _ui);
+        GameObject _node = SceneSetup.Field(_log, "logsNode", SceneSetup.Make("Panel", _log.transform).transform);
+        _node.AddComponent<UIDragScrollView>();
+        SceneSetup.Button(_node, _log, "OnClick");
+        SceneSetup.Set(_log, "itemReference", Engine.MakeAsset(() =>
+        {
+            LogItem _item = SceneSetup.Make<LogItem>("LogItem", null);
+            UISprite _sprite = SceneSetup.Field<UISprite>(_item, "mainAlphaSprite");
+            TweenAlpha _fade = _sprite.gameObject.AddComponent<TweenAlpha>();
+            _fade.to = 0f;
+            _fade.enabled = false;
+            SceneSetup.Set(_item, "alphaTween", _fade);
+            SceneSetup.Field<UISprite>(_item, "icon", _sprite.transform);
+            SceneSetup.Field<UILabel>(_item, "text", _sprite.transform);
+            return _item;
+        }));
+    }
+
     private static void BuildMenu(Transform _ui, HUDController _hud)
     {
         GameObject _menu = SceneSetup.Make("MainMenu", _ui, false);
@@ -168,7 +192,9 @@ public static class MainLevel
         SceneSetup.Field<UILabel>(_view, "dayLabel", SceneSetup.Button(_base.transform, "ShowDaysInfo", _hud, "ShowDaysInfo").transform);
         SceneSetup.Field<UILabel>(_view, "goldLabel", SceneSetup.Button(_base.transform, "ShowGoldInfo", _hud, "ShowGoldInfo").transform);
         SceneSetup.Field<UILabel>(_view, "godTokensLabel", SceneSetup.Button(_base.transform, "ShowTokensInfo", _hud, "ShowTokensInfo").transform);
-        SceneSetup.Slider(SceneSetup.Field<UISlider>(_view, "timeSlider", _base.transform), _hud.OnTimeUpdateChanged);
+        UISlider _timeSlider = SceneSetup.Field<UISlider>(_view, "timeSlider", _base.transform);
+        _timeSlider.value = 0f;
+        SceneSetup.Slider(_timeSlider, _hud.OnTimeUpdateChanged);
         SceneSetup.Button(_base.transform, "Save", _hud, "Save");
         SceneSetup.Field<Animation>(_view, "tokenBankAnimation", _base.transform);
 
