@@ -4,8 +4,8 @@
  * spawned model sits, and its rise-from-the-ground animation. CreateBuilding or Rebuild calls
  * BuildModel to spawn the model. Near game start the model is then raised at once; otherwise
  * BuildSlowly runs, driving Progress and raising OnBuildingProgress and OnBuildingEnded for the
- * HUD panels. Destroy raises OnBuildingDestroyed first, then removes the expansion, the model and
- * the tile links.
+ * HUD panels. Destroy raises OnBuildingDestroyed first, then removes the model, the tile links and
+ * the expansion.
  */
 using System;
 using UnityEngine;
@@ -450,11 +450,6 @@ public class BuildingModel {
 		if(OnBuildingDestroyed != null)
 			OnBuildingDestroyed();
 		
-		if(_removeExpansion && buildingExpansion != null) {
-			GameManager.Instance.Map.ExpansionManager.DestroyExpansion(buildingExpansion);
-			buildingExpansion = null;
-		}
-		
 		if(_createdModel != null)
 			GameObject.Destroy(_createdModel);
 		
@@ -465,6 +460,11 @@ public class BuildingModel {
 			}
 			assignedTiles.Clear();
 			assignedTiles = null;
+		}
+		
+		if(_removeExpansion && buildingExpansion != null) {
+			GameManager.Instance.Map.ExpansionManager.DestroyExpansion(buildingExpansion);
+			buildingExpansion = null;
 		}
 	}
 

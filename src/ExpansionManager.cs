@@ -83,8 +83,7 @@ public class ExpansionManager {
             expansions[i].UpdateExpansion();
             if (expansions[i].HasFinished())
             {
-                expansions[i].Dispose();
-                expansions.RemoveAt(i);
+                DestroyExpansion(expansions[i]);
                 i--;
             }
         }

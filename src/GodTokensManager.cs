@@ -47,7 +47,7 @@ public class GodTokensManager : MonoBehaviour
 		timer = 0;
 		samplerTime = 0;
 		
-		for (int i = 0; i < tokens.Count; i++) {
+		for (int i = tokens.Count - 1; i >= 0; i--) {
 			tokens[i].Destroy();
 		}
 		

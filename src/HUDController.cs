@@ -208,7 +208,7 @@ public class HUDController : MonoBehaviour
     }
 
 	public void Quit() { 
-
+		Application.Quit();
 	}
 	
 	public void ShowBaseElements()

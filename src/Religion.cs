@@ -232,18 +232,18 @@ public class Religion
     {
         string[] data = SaveHelper.ExtractStringData(PlayerPrefs.GetString(string.Format("RELIGION_{0}", Id)));
 
-        Strength        = float.Parse(data[0]);
-        GlobalExpansion = float.Parse(data[1]);
+        this.data.strength = float.Parse(data[0]);
+        globalExpansion = float.Parse(data[1]);
 
         Gold            = int.Parse(data[2]);
-        Knowledge       = float.Parse(data[3]);
-        Tribute         = float.Parse(data[4]);
-        Happiness       = float.Parse(data[5]);
+        this.data.knowledge = float.Parse(data[3]);
+        this.data.tribute = float.Parse(data[4]);
+        this.data.happiness = float.Parse(data[5]);
         GodTokens       = int.Parse(data[6]);
         tempGold        = float.Parse(data[7]);
         tempTokens      = float.Parse(data[8]);
         player          = Player.instantiate(int.Parse(data[9]), this);
-        Publicity       = float.Parse(data[10]);
+        this.data.publicity = float.Parse(data[10]);
 
         if (id > 0)
         {

@@ -25,6 +25,9 @@ public class Play
     Play(bool fresh, bool tutorialPlayed)
     {
         Console.SetOut(Output);
+        // What a new process would not carry over from the program before: its running world and paused game time.
+        if (GameManager.Instance != null) GameManager.Instance.Map.StopGame();
+        GameTime.TimeScale = 1f;
         if (fresh)
         {
             PlayerPrefs.DeleteAll();

@@ -1,0 +1,253 @@
+// The living world's jobs as a player runs them (host commands): a new game, days, map views, speed and
+// pause, save and Continue after a restart, back to the menu and quit, and the end of the game.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class WorldTests
+{
+    internal static WorldMap Map { get { return GameManager.Instance.Map; } }
+    internal static ReligionsManager Religions { get { return GameManager.Instance.ReligionsManager; } }
+
+    static string Text(string name) { return Play.Find<UILabel>(name).text; }
+
+    static bool Logged(string text)
+    {
+        return Engine.SceneObjects.Any(go => go.GetComponent<UILabel>() != null && go.GetComponent<UILabel>().text == text);
+    }
+
+    /// <summary>A tile that a tap on its screen point reaches, the nearest to the screen's centre; the globe is turned until one shows.</summary>
+    internal static MapTile InView(Play play, Func<MapTile, bool> match)
+    {
+        for (int turn = 0; turn < 5; turn++)
+        {
+            MapTile tile = Map.MapTiles.Where(match).Where(Tappable).OrderBy(t => (Camera.main.WorldToScreenPoint(t.Position) - new Vector3(Screen.width / 2f, Screen.height / 2f, 0f)).magnitude).FirstOrDefault();
+            if (tile != null) return tile;
+            // A drag of two pixels turns the globe about a degree: toward the nearest such tile.
+            Vector3 target = Map.MapTiles.Where(match).OrderByDescending(t => Vector3.Dot(t.Position, Camera.main.transform.position)).First().Position.normalized;
+            Vector3 now = Camera.main.transform.parent.rotation.eulerAngles;
+            double yaw = Turn(now.y, Math.Atan2(target.x, target.z) * 180 / Math.PI), pitch = Turn(now.x, Math.Clamp(-Math.Asin(target.y) * 180 / Math.PI, -50, 50));
+            play.Do(string.Format(CultureInfo.InvariantCulture, "drag {0:F0} {1:F0}", 2 * yaw, 2 * pitch), "wait 3");
+        }
+        throw new InvalidOperationException("no such tile comes into view");
+    }
+
+    static double Turn(double from, double to) { return ((to - from) % 360 + 540) % 360 - 180; }
+
+    static bool Tappable(MapTile tile)
+    {
+        Vector3 point = Camera.main.WorldToScreenPoint(tile.Position);
+        RaycastHit hit;
+        return point.z > 0 && point.x >= 0 && point.y >= 0 && point.x <= Screen.width && point.y <= Screen.height
+            && Physics.Raycast(Camera.main.ScreenPointToRay(point), out hit, 1000f, LayersMasks.MAP) && hit.collider.gameObject == tile.Transform.gameObject;
+    }
+
+    /// <summary>A new game whose start tile, a free land tile in view, is accepted: the days begin.</summary>
+    internal static Play StartWorld(Play play = null)
+    {
+        play = (play ?? new Play()).NewGame();
+        return play.Do("tap " + InView(play, t => !t.IsWater() && t.ReligionId == 0).ID, "click Accept", "wait 1");
+    }
+
+    /// <summary>A radial building as the buildings data holds one: its expansion reaches two tiles.</summary>
+    internal static BuildingModel Radial()
+    {
+        BuildingModel radial = new BuildingModel();
+        SceneSetup.Set(radial, "expansionType", ExpansionType.RADIAL);
+        SceneSetup.Set(radial, "area", 2);
+        SceneSetup.Set(radial, "buildingInfluence", new[] { new BuildingModel.BuildingBoosts { cost = 10, ExpansionStrength = 5 } });
+        SceneSetup.Set(radial, "buildingReferencePerLevel", new GameObject[0]);
+        SceneSetup.Set(radial, "religionToBuilding", new BuildingModel.ReligionToBuilding[0]);
+        return radial;
+    }
+
+    [Fact]
+    public void NewGameMakesTheGlobeAndBeginsOnAnAcceptedLandTile()
+    {
+        Play play = new Play().Do("click StartGame", "wait 2");
+        Assert.Equal(new MapModel(GameManager.Instance.DifficultySettings.MapSize + 4).hexTiles, Map.MapTiles.Count);
+        Assert.All(Map.MapTiles, t => Assert.All(t.GetNeighbours(), n => Assert.True(n.IsNeighbourOf(t))));
+        Assert.Equal(Vector3.zero, Play.Find<Transform>("startInfo").localPosition);
+        play.Do("click StartInfoClosed", "wait 1");
+        Assert.Equal("Select your starting position.", Text("ScreenNote/widget/label"));
+
+        play.Do("tap " + InView(play, t => t.IsWater()).ID, "wait 1");
+        Assert.Equal("Religion can't be placed on water", Text("GUIPopup/mainTween/textLabel"));
+        play.Do("click OK", "wait 1", "tap " + InView(play, t => t.ReligionId > 1).ID, "wait 1");
+        Assert.Equal("This tile is already taken by another religion", Text("GUIPopup/mainTween/textLabel"));
+        play.Do("click OK", "wait 1");
+        Assert.False(Map.HasBegun);
+
+        MapTile land = InView(play, t => !t.IsWater() && t.ReligionId == 0);
+        play.Do("tap " + land.ID);
+        Assert.Equal("Confirm your starting position.", Text("ScreenNote/widget/label"));
+        play.Do("click Accept", "wait 1");
+        Assert.Equal(1, land.ReligionId);
+        Assert.True(Map.HasBegun);
+        Assert.True(Logged("Everything begins"));
+    }
+
+    [Fact]
+    public void DaysPassReligionsSpreadAndTheHudFollows()
+    {
+        Play play = new Play().NewGame();
+        // A start beside a CPU religion's tile: the land tiles between the two are contested.
+        MapTile start = InView(play, t => !t.IsWater() && t.ReligionId == 0 && t.GetNeighbours().Any(n => n.ReligionId > 1
+            && n.GetNeighbours().Any(s => s.IsNeighbourOf(t) && !s.IsWater() && s.Population.population > 0)));
+        play.Do("tap " + start.ID, "click Accept", "slide timeSlider 1");
+        int owned = Map.MapTiles.Count(t => t.ReligionId > 0);
+        int tokens = Religions.GetReligionTokens(2);
+        bool tokensChanged = false;
+        for (int i = 0; i < 60 && (Map.MapTiles.Count(t => t.ReligionId > 0) <= owned || !tokensChanged); i++)
+        {
+            play.Do("wait 5");
+            tokensChanged |= Religions.GetReligionTokens(2) != tokens;
+        }
+        Assert.True(Map.MapTiles.Count(t => t.ReligionId > 0) > owned);
+        Assert.True(tokensChanged);
+        Assert.Equal((Map.DayNo - 1).ToString(), Text("dayLabel"));
+        Assert.Equal(Religions.GetReligionGold(1).ToString(), Text("goldLabel"));
+        Assert.Equal(Religions.GetReligionTokens(1).ToString(), Text("godTokensLabel"));
+    }
+
+    [Fact]
+    public void TheSixMapViewsSwitchAndTheChosenButtonShows()
+    {
+        Play play = StartWorld();
+        string[] views = { "ShowReligions", "ShowTerrain", "ShowPopulation", "ShowNaturalGoods", "ShowWealth", "ShowEducation" };
+        for (int i = views.Length; i > 0; i--)
+        {
+            play.Do("click " + views[i % views.Length]);
+            int chosen = i % views.Length;
+            Assert.Equal((MapVisual)(chosen + 1), Map.CurrentVisual);
+            for (int j = 0; j < views.Length; j++)
+            {
+                UIButton button = Play.Find<UIButton>(views[j]);
+                Assert.Equal(j != chosen, button.enabled);
+                Assert.Equal("view_" + j + (j == chosen ? "_chose" : ""), button.normalSprite);
+            }
+        }
+    }
+
+    [Fact]
+    public void TheTimeSliderSpeedsTheDaysAndPauseStopsThem()
+    {
+        Play play = StartWorld();
+        int day = Map.DayNo;
+        play.Do("wait 10");
+        int slow = Map.DayNo - day;
+        play.Do("slide timeSlider 1");
+        day = Map.DayNo;
+        play.Do("wait 10");
+        Assert.True(Map.DayNo - day > slow * 1.4f, "days in 10 s: " + slow + " slow, " + (Map.DayNo - day) + " fast");
+
+        play.Do("click Pause");
+        Assert.True(Play.IsActive("PausePanel"));
+        day = Map.DayNo;
+        play.Do("wait 5");
+        Assert.Equal(day, Map.DayNo);
+        play.Do("click ResumePause", "wait 3");
+        Assert.True(Map.DayNo > day);
+    }
+
+    static Dictionary<string, string[]> Saved()
+    {
+        return File.ReadAllLines(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE")).Select(l => l.Split('=', 2))
+            .Where(p => p[1].StartsWith("s")).ToDictionary(p => p[0], p => p[1].Substring(1).Split('|'));
+    }
+
+    static string RunHost(params string[] commands)
+    {
+        ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false
+        };
+        using (Process host = Process.Start(start))
+        {
+            host.StandardInput.Write(string.Join("\n", commands) + "\n");
+            host.StandardInput.Close();
+            string output = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            return output;
+        }
+    }
+
+    [Fact]
+    public void ASavedGameContinuesAfterARestartAndQuitEndsTheProgram()
+    {
+        StartWorld().Do("wait 5", "click Save");
+        Dictionary<string, string[]> saved = Saved();
+        int day = int.Parse(saved["WORLD_DATA"][0]);
+
+        // The program again, with the same saved settings: Continue, save at once, play on, quit.
+        string output = RunHost("click Continue", "wait 1", "click Save", "wait 3", "show", "click Pause", "click Quit", "show");
+        Dictionary<string, string[]> again = Saved();
+        Assert.Equal(day, int.Parse(again["WORLD_DATA"][0]));
+        foreach (string key in saved.Keys.Where(k => k.StartsWith("TILE_DATA_")))
+        {
+            // All but the take-over counter, which the first day's calculations move at once.
+            Assert.Equal(saved[key].Take(10), again[key].Take(10));
+        }
+        int[] kept = { 1, 2, 6, 8, 9 }; // expansion, gold, tokens, tokens to come, player type; the tree gives the rest
+        foreach (string key in saved.Keys.Where(k => k.StartsWith("RELIGION_")))
+        {
+            Assert.Equal(kept.Select(i => saved[key][i]), kept.Select(i => again[key][i]));
+        }
+        string hud = output.Split('\n').First(l => l.StartsWith("HUD: dayLabel "));
+        Assert.True(int.Parse(hud.Split(' ', ',')[2]) > day, hud);
+        Assert.EndsWith("Application.Quit", output.Trim());
+        Assert.Single(output.Split('\n'), l => l == "> show");
+    }
+
+    [Fact]
+    public void BackToMenuShowsTheMenuAndANewGameStarts()
+    {
+        Play play = StartWorld();
+        MapTile start = Religions.GetReligionTiles(1).First();
+        new BuildBuildingAction(GameManager.Instance.Player, Radial(), start).process();
+        Assert.NotNull(start.Building.BuildingExpansion);
+
+        play.Do("click Pause", "click AskBackToMenu", "click BackToMenu", "wait 1");
+        Assert.True(Play.IsActive("StartGame"));
+        Assert.False(Map.HasBegun);
+        play.NewGame();
+        Assert.Equal("Select your starting position.", Text("ScreenNote/widget/label"));
+        Assert.Equal(0, Map.DayNo);
+    }
+
+    [Fact]
+    public void WithoutATileThePlayerIsDefeatedAndRestartKeepsTheSettings()
+    {
+        Play play = new Play().Do("click ToggleSettings", "click ToggleMapSize", "click ToggleCPUPlayers");
+        StartWorld(play);
+        foreach (MapTile tile in Religions.GetReligionTiles(1).ToList()) tile.ReleaseReligion();
+        play.Do("wait 3");
+        Assert.True(Play.IsActive("defeat"));
+        Assert.False(Play.IsActive("victory"));
+
+        play.Do("click Restart", "wait 2", "click StartInfoClosed", "wait 1");
+        Assert.Equal("Select your starting position.", Text("ScreenNote/widget/label"));
+        Assert.Equal(new MapModel(4).hexTiles, Map.MapTiles.Count);
+        Assert.Equal(5, Religions.ReligionsCount);
+    }
+
+    [Fact]
+    public void WhenNoCpuReligionHasATileVictoryShowsTheScoreAndReturnToMenuGoesBack()
+    {
+        Play play = StartWorld();
+        foreach (MapTile tile in Map.MapTiles.Where(t => t.ReligionId > 1)) tile.ReleaseReligion();
+        play.Do("wait 3");
+        Assert.True(Play.IsActive("victory"));
+        Assert.False(Play.IsActive("defeat"));
+        Assert.True(GameManager.Instance.Score.FinalScore > 0);
+        Assert.Equal("Score: " + GameManager.Instance.Score.FinalScore, Text("scoreLabel"));
+
+        play.Do("click ReturnToMenu", "wait 1");
+        Assert.True(Play.IsActive("StartGame"));
+    }
+}
