@@ -169,7 +169,9 @@ public static class MainLevel
         SceneSetup.Field<UILabel>(_view, "dayLabel", SceneSetup.Button(_base.transform, "ShowDaysInfo", _hud, "ShowDaysInfo").transform);
         SceneSetup.Field<UILabel>(_view, "goldLabel", SceneSetup.Button(_base.transform, "ShowGoldInfo", _hud, "ShowGoldInfo").transform);
         SceneSetup.Field<UILabel>(_view, "godTokensLabel", SceneSetup.Button(_base.transform, "ShowTokensInfo", _hud, "ShowTokensInfo").transform);
-        SceneSetup.Slider(SceneSetup.Field<UISlider>(_view, "timeSlider", _base.transform), _hud.OnTimeUpdateChanged);
+        UISlider _timeSlider = SceneSetup.Field<UISlider>(_view, "timeSlider", _base.transform);
+        _timeSlider.value = 0f;
+        SceneSetup.Slider(_timeSlider, _hud.OnTimeUpdateChanged);
         SceneSetup.Button(_base.transform, "Save", _hud, "Save");
         SceneSetup.Field<Animation>(_view, "tokenBankAnimation", _base.transform);
 

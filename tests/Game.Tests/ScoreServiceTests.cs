@@ -143,7 +143,7 @@ public class ScoreServiceTests
         Assert.Contains("leaderboard UI: " + platform.DefaultLeaderboardForUI + " [" + score + "]", again.Output.ToString());
     }
 
-    [Fact(Skip = "needs the InfoLog of the main level (issue 5): accepting the start tile throws in WorldMap.Begin before the report")]
+    [Fact]
     public void TheFirstStartTileUnlocksTheNewMissionaryAchievement()
     {
         Play play = new Play();
