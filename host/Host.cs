@@ -39,8 +39,8 @@ public class Host
 		{
 			switch (words[0])
 			{
-				case "click": Click(Find(words[1])); break;
-				case "slide": Slide(Find(words[1]), Number(words[2])); break;
+				case "click": Click(Find(string.Join(" ", words.Skip(1)))); break;
+				case "slide": Slide(Find(string.Join(" ", words.Skip(1).Take(words.Length - 2))), Number(words[words.Length - 1])); break;
 				case "tap": Tap(words[1]); break;
 				case "drag": Drag(Number(words[1]), Number(words[2])); break;
 				case "pinch": Pinch(Number(words[1])); break;
@@ -65,12 +65,26 @@ public class Host
 		return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
 	}
 
-	/// <summary>The active object whose name, or the '/'-joined tail of whose path, is the given one.</summary>
+	/// <summary>
+	/// The active object whose name, or the '/'-joined tail of whose path, is the given one; else the one whose
+	/// path's tail matches with a part standing for an object by the text of a label directly under it
+	/// ("TEMPLE/Buy": the Buy button of the view that shows TEMPLE).
+	/// </summary>
 	public static GameObject Find(string name)
 	{
-		GameObject found = Active.FirstOrDefault(go => go.name == name || PathOf(go).EndsWith("/" + name));
+		string[] parts = name.Split('/');
+		GameObject found = Active.FirstOrDefault(go => go.name == name || PathOf(go).EndsWith("/" + name))
+			?? Active.FirstOrDefault(go => Matches(go, parts, parts.Length - 1));
 		if (found == null) throw new ArgumentException("no active object " + name);
 		return found;
+	}
+
+	static bool Matches(GameObject go, string[] parts, int i)
+	{
+		if (go == null) return false;
+		bool match = go.name == parts[i] || go.transform.Cast<Transform>().Any(c => c.gameObject.activeInHierarchy
+			&& c.GetComponent<UILabel>() != null && c.GetComponent<UILabel>().text == parts[i]);
+		return match && (i == 0 || (go.transform.parent != null && Matches(go.transform.parent.gameObject, parts, i - 1)));
 	}
 
 	/// <summary>A UI click: the tutorial's gate first, then OnClick as NGUI's UICamera sends it.</summary>

@@ -274,6 +274,10 @@ public class BuildingPlacementState : ABaseActionState
 
     public override void End()
     {
+        if (showRadialArea != null)
+        {
+            showRadialArea.Kill();
+        }
         HUDController.Instance.buildingPreview.Hide();
         GameManager.Instance.Map.UpdateVisuals = true;
 

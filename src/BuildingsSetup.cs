@@ -1,7 +1,8 @@
 /*
  * The main level's buildings menu as the scene held it: the categories button and table that BuildingsManager
  * slides in and out, its category and building views (prefabs it copies per category and building), the
- * destroyed building prefab, the buildings data (Resources/Buildings.json) and the upgrade viewer.
+ * destroyed building prefab, the buildings data (Resources/Buildings.json) and the upgrade viewer with its
+ * sliding panel, its rows' buy buttons and its cancel button.
  */
 using UnityEngine;
 
@@ -11,7 +12,13 @@ public static class BuildingsSetup
     {
         BuildingsManager _manager = SceneSetup.Make<BuildingsManager>("Buildings", _ui);
         _manager.destroyedBuildingReference = SceneSetup.Prefab<DestroyedBuilding>("DestroyedBuilding");
-        _manager.buildingModelReference = SceneSetup.Prefab<BuildingView>("BuildingView");
+        _manager.buildingModelReference = Engine.MakeAsset(() =>
+        {
+            BuildingView _view = SceneSetup.Make<BuildingView>("BuildingView", null);
+            SceneSetup.Set(_view, "buyDragScroll", SceneSetup.Button(_view.transform, "Buy", _view, "Buy").gameObject.AddComponent<UIDragScrollView>());
+            SceneSetup.Set(_view, "infoDragScroll", SceneSetup.Button(_view.transform, "Info", _view, "ShowInfoPopup").gameObject.AddComponent<UIDragScrollView>());
+            return _view;
+        });
         _manager.smallScreenBuildingModelReference = _manager.buildingModelReference;
         SceneSetup.Set(_manager, "root", _root);
         SceneSetup.Set(_manager, "buildingsData", Resources.Load<BuildingsDataHolder>("Buildings"));
@@ -35,7 +42,14 @@ public static class BuildingsSetup
         SceneSetup.Field<UISprite>(_manager, "categorySprite", _button.transform);
 
         BuildingUpgradeViewer _upgrades = SceneSetup.Make<BuildingUpgradeViewer>("BuildingUpgradeViewer", _ui);
-        BuildingUpgradeItemView _item = SceneSetup.Prefab<BuildingUpgradeItemView>("BuildingUpgradeItemView");
+        BuildingUpgradeItemView _item = Engine.MakeAsset(() =>
+        {
+            BuildingUpgradeItemView _view = SceneSetup.Make<BuildingUpgradeItemView>("BuildingUpgradeItemView", null);
+            SceneSetup.Set(_view, "buyButton", SceneSetup.Button(_view.transform, "Buy", _view, "Buy").gameObject);
+            return _view;
+        });
+        SceneSetup.Set(_upgrades, "showTween", SceneSetup.Slide(SceneSetup.Make("showTween", _upgrades.transform, false), 0, new Vector3(1000f, 0f, 0f), Vector3.zero, _upgrades, "HideViewer"));
+        SceneSetup.Set(_upgrades, "cancelButton", SceneSetup.Button(_upgrades.transform, "CancelUpgrade", _upgrades, "CancelUpgrading", false).gameObject);
         SceneSetup.Set(_upgrades, "itemReference", _item);
         SceneSetup.Set(_upgrades, "iPhoneItemReference", _item);
 

@@ -274,7 +274,7 @@ public class MapTile
         for (int i = 0; i < building.AssignedTiles.Count; i++)
         {
             if (building.AssignedTiles[i] != this) { 
-                buildingsBoost = buildingsBoost; 
+                building.AssignedTiles[i].buildingsBoost = buildingsBoost; 
             }
         }
     }

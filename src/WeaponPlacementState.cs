@@ -102,7 +102,7 @@ public class WeaponPlacementState : ABaseActionState
 		var gameTiles = GameManager.Instance.Map.MapTiles;
 		foreach (var tile in gameTiles)
 		{
-			if (selectedTiles.Contains(tile))
+			if (selectedTiles != null && selectedTiles.Contains(tile))
 			{
 				tile.SetCustomVisual(MapVisual.SELECTED);
 			}

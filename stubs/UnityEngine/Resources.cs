@@ -31,7 +31,7 @@ namespace UnityEngine
 
 	/// <summary>
 	/// Reads an asset file: a JSON object whose "$type" names the asset's class and whose other members fill its
-	/// serialized fields by name; enums are written by name, and an engine object reference by its resource path.
+	/// serialized fields by name (a missing string, array or list is left empty, as Unity's deserializer leaves it); enums are written by name, and an engine object reference by its resource path.
 	/// </summary>
 	static class JsonAsset
 	{
@@ -81,6 +81,9 @@ namespace UnityEngine
 				if (f == null) throw new InvalidDataException(type.Name + " has no serialized field " + p.Name);
 				f.SetValue(target, Read(p.Value, f.FieldType));
 			}
+			foreach (FieldInfo f in fields)
+				if (f.GetValue(target) == null && (f.FieldType == typeof(string) || f.FieldType.IsArray || f.FieldType.IsGenericType))
+					f.SetValue(target, Engine.Blank(f.FieldType, f.Name, null));
 			return target;
 		}
 	}
