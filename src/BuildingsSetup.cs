@@ -29,7 +29,9 @@ public static class BuildingsSetup
             UIScrollBar _scrollBar = SceneSetup.Field<UIScrollBar>(_view, "scrollBar");
             _scrollBar.foregroundWidget = SceneSetup.Make<UIWidget>("Foreground", _scrollBar.transform);
             _scrollBar.backgroundWidget = SceneSetup.Make<UIWidget>("Background", _scrollBar.transform);
-            SceneSetup.Field<TweenScale>(_view, "scaleTween").enabled = false;
+            TweenScale _scale = SceneSetup.Field<TweenScale>(_view, "scaleTween");
+            _scale.enabled = false;
+            _scale.transform.localScale = new Vector3(1f, 0f, 1f);
             return _view;
         }));
 

@@ -10,9 +10,10 @@ public class BuildingsTests
 {
     static WorldMap Map { get { return GameManager.Instance.Map; } }
     static ReligionsManager Religions { get { return GameManager.Instance.ReligionsManager; } }
+    static List<AExpansion> Expansions { get { return SceneSetup.Get<List<AExpansion>>(Map.ExpansionManager, "expansions"); } }
 
-    /// <summary>Waits day by day, at most a minute, until the condition holds.</summary>
-    static void Until(Play play, Func<bool> condition)
+    /// <summary>Waits, at most a minute, until the condition holds.</summary>
+    internal static void Until(Play play, Func<bool> condition)
     {
         for (int i = 0; i < 60 && !condition(); i++) play.Do("wait 1");
     }
@@ -20,21 +21,200 @@ public class BuildingsTests
     /// <summary>Opens a category of the buildings menu and buys the named building or weapon there.</summary>
     internal static Play Buy(Play play, string category, string building)
     {
-        if (!BuildingsManager.Instance.Opened) play.Do("click categoryButton", "wait 1");
+        if (SceneSetup.Get<TweenPosition>(BuildingsManager.Instance, "categoriesTween").transform.localPosition.y == 50f) play.Do("click categoryButton", "wait 1");
         return play.Do("click " + category, "wait 1", "click " + building + "/Buy", "wait 1");
     }
 
-    static MapTile Free(Play play) { return WorldTests.InView(play, t => t.ReligionId == 1 && !t.ContainsBuilding()); }
+    static MapTile Free(Play play) { return WorldTests.InView(play, t => t.ReligionId == 1 && t.IsTilePossibleToPlace(1)); }
+
+    /// <summary>A started world with the expansion placed and gold to spend.</summary>
+    static Play Rich()
+    {
+        Play play = WorldTests.StartWorld().Do("wait 2");
+        GameManager.Instance.ExpansionPlaced = true;
+        Religions.AddReligionGold(1, 1000);
+        return play.Do("wait 1");
+    }
+
+    /// <summary>A Temple bought from the menu and built on a free tile of the player's.</summary>
+    static MapTile Temple(Play play)
+    {
+        MapTile tile = Free(Buy(play, "BUILDINGS", "TEMPLE"));
+        play.Do("tap " + tile.ID, "click Accept");
+        Until(play, () => tile.Building != null && !tile.Building.isBeingBuild);
+        return tile;
+    }
 
     [Fact]
     public void ARadialExpansionThenATempleAreBuiltAndPaidFor()
     {
-        Play play = WorldTests.StartWorld().Do("wait 2");
+        Play play = WorldTests.StartWorld().Do("wait 2", "click categoryButton", "wait 1", "click BUILDINGS", "wait 1");
+        Assert.Equal("Build the expansion first", Play.Find<UILabel>("GUIPopup/mainTween/textLabel").text);
+        play.Do("click OK", "wait 1");
+
         int gold = Religions.GetReligionGold(1);
         MapTile tile = Free(Buy(play, "EXPANSIONS", "MEDIUM RADIAL"));
         play.Do("tap " + tile.ID, "click Accept");
         Until(play, () => tile.Building != null);
         Assert.Equal("Medium Radial", tile.Building.Name);
-        Assert.True(Map.ExpansionManager != null);
+        Assert.True(tile.Building.BuildingExpansion is RadialExpansion && Expansions.Contains(tile.Building.BuildingExpansion));
+        Assert.True(Religions.GetReligionGold(1) < gold - 50 + 10);
+
+        gold = Religions.GetReligionGold(1);
+        MapTile temple = Temple(play);
+        Assert.Equal("Temple", temple.Building.Name);
+        Assert.True(Religions.GetReligionGold(1) < gold - 40 + 10);
+    }
+
+    [Fact]
+    public void ADirectionalExpansionAsksForADestinationOutsideTheTerritory()
+    {
+        Play play = Rich();
+        MapTile start = Free(Buy(play, "EXPANSIONS", "PILGRIM ROAD"));
+        play.Do("tap " + start.ID, "wait 1");
+        Assert.Equal("CHOOSE\nA DESTINATION TILE.", Play.Find<UILabel>("BuildingPreview/extraNote").text);
+        HashSet<MapTile> area = new HashSet<MapTile>();
+        WorldMap.GetMapAreaOtherThanReligion(ref area, start, 6, 1);
+        MapTile end = WorldTests.InView(play, area.Contains);
+        play.Do("tap " + end.ID);
+        Until(play, () => start.Building != null);
+        DirectionalExpansion road = (DirectionalExpansion)start.Building.BuildingExpansion;
+        Assert.Same(end, road.EndTile);
+    }
+
+    [Fact]
+    public void TappingABuildingOpensItsUpgradesAndBuyingRaisesItsLevel()
+    {
+        Play play = Rich();
+        MapTile tile = Temple(play);
+        play.Do("tap " + tile.ID, "wait 1");
+        Assert.Equal("Temple", Play.Find<UILabel>("BuildingUpgradeViewer/buildingName").text);
+        play.Do("click CancelUpgrade", "wait 2");
+        Assert.IsType<IdleActionState>(SceneSetup.Get<ABaseActionState>(GameManager.Instance.ActionsStateMachine, "currentState"));
+        Assert.Equal(0, tile.BuildingLevel);
+
+        int gold = Religions.GetReligionGold(1);
+        play.Do("tap " + tile.ID, "wait 1", "click BuildingUpgradeItemView(Clone)/Buy", "wait 2");
+        Until(play, () => tile.BuildingLevel == 1);
+        Assert.Equal(1, tile.BuildingLevel);
+        Assert.True(Religions.GetReligionGold(1) < gold - 60 + 10);
+    }
+
+    [Fact]
+    public void EachWeaponIsPlacedAcceptedAndStrikesItsArea()
+    {
+        // The first CPU religion, grown a little, takes the four strikes; the second keeps the game going.
+        Play play = Rich().Do("slide timeSlider 1");
+        Until(play, () => Religions.GetReligionTilesCount(2) >= 4);
+        List<WeaponAttack> attacks = SceneSetup.Get<List<WeaponAttack>>(GameManager.Instance.AttacksManager, "attacks");
+        foreach (string weapon in new[] { "BOMB", "PLAGUE", "FIRESTORM", "ARMAGEDDON" })
+        {
+            // A view switch before a tile is picked keeps the placement going.
+            Buy(play, "WEAPONS", weapon).Do("click ShowTerrain", "click ShowReligions");
+            int destroyed = GameManager.Instance.Score.DestroyedTiles;
+            play.Do("tap " + WorldTests.InView(play, t => t.ReligionId == 2).ID, "click Accept");
+            Until(play, () => attacks.Count > 0);
+            Until(play, () => attacks.Count == 0);
+            Assert.True(GameManager.Instance.Score.DestroyedTiles > destroyed, weapon);
+        }
+    }
+
+    [Fact]
+    public void ABombedBuildingLeavesACoinThatHoldingSendsToThePiggybank()
+    {
+        Play play = Rich();
+        MapTile target = WorldTests.InView(play, t => t.ReligionId > 1 && !t.ContainsBuilding());
+        target.AddBuilding(BuildingsManager.Instance.GetBuildingModel(2));
+        Buy(play, "WEAPONS", "BOMB").Do("tap " + target.ID, "click Accept");
+        Until(play, () => Play.IsActive("Coin(Clone)"));
+        Assert.True(target.IsBuildingDestroyed());
+        Coin coin = Play.Find<Coin>("Coin(Clone)");
+        int gold = Religions.GetReligionGold(1);
+        play.Do("tap Coin(Clone)", "wait 3");
+        Assert.Equal(gold + coin.Gold, Religions.GetReligionGold(1));
+    }
+
+    /// <summary>A Medium Radial built at full speed, until its expansion has ended; its area is returned.</summary>
+    static List<MapTile> Territory(Play play, out MapTile tile, out AExpansion radial)
+    {
+        MapTile start = tile = Free(Buy(play, "EXPANSIONS", "MEDIUM RADIAL"));
+        play.Do("tap " + tile.ID, "click Accept", "slide timeSlider 1");
+        Until(play, () => start.Building != null);
+        AExpansion expansion = radial = tile.Building.BuildingExpansion;
+        List<MapTile> area = SceneSetup.Get<List<MapTile>>(radial, "influencedTiles");
+        Until(play, () => !Expansions.Contains(expansion));
+        return area;
+    }
+
+    [Fact]
+    public void ARadialExpansionWinsEveryTileOfItsAreaThenEnds()
+    {
+        MapTile tile;
+        AExpansion radial;
+        List<MapTile> area = Territory(Rich(), out tile, out radial);
+        Assert.NotEmpty(area);
+        Assert.DoesNotContain(radial, Expansions);
+        // The expansion's end takes its building with it.
+        Assert.Null(tile.Building);
+        Assert.All(area, t => Assert.Equal(1, t.ReligionId));
+
+        // A building of size three then stands on two neighbours, each with the same boost.
+        tile = Map.MapTiles.First(t => t.ReligionId == 1 && t.IsTilePossibleToPlace(3));
+        BuildingModel model = WorldTests.Radial();
+        SceneSetup.Set(model, "size", 3);
+        tile.AddBuilding(model);
+        List<MapTile> tiles = tile.Building.AssignedTiles;
+        Assert.Equal(3, tiles.Count);
+        Assert.All(tiles, t => Assert.True(t.IsNeighbourOf(tile) || t == tile));
+        Assert.All(tiles, t => Assert.Equal(0.5f, t.BuildingExpansionStrength, 3));
+    }
+
+    [Fact]
+    public void PlacementRefusesATakenTileAndACancelStopsThePreview()
+    {
+        Play play = Rich();
+        MapTile tile;
+        AExpansion radial;
+        Territory(play, out tile, out radial);
+        MapTile temple = Temple(play.Do("slide timeSlider 0"));
+        int gold = Religions.GetReligionGold(1);
+        Buy(play, "BUILDINGS", "MARKET").Do("tap " + temple.ID, "wait 1");
+        Assert.Equal("You can place only 1 element per tile", Play.Find<UILabel>("GUIPopup/mainTween/textLabel").text);
+        play.Do("click OK", "click CancelOperation", "wait 2");
+        Assert.True(Religions.GetReligionGold(1) >= gold);
+
+        tile = Free(Buy(play, "EXPANSIONS", "MEDIUM RADIAL"));
+        play.Do("tap " + tile.ID, "wait 1");
+        Job preview = SceneSetup.Get<Job>(SceneSetup.Get<ABaseActionState>(GameManager.Instance.ActionsStateMachine, "currentState"), "showRadialArea");
+        play.Do("click CancelOperation", "wait 1");
+        Assert.False(SceneSetup.Get<bool>(preview, "running"));
+        Assert.Null(tile.Building);
+    }
+
+    [Fact]
+    public void CostsAndLevelsFollowTheTables()
+    {
+        Play play = Rich();
+        BuildingModel temple = BuildingsManager.Instance.GetBuildingModel(2);
+        Assert.Equal(90, temple.GetCost(9));
+        Player player = GameManager.Instance.Player;
+        MapTile tile = WorldTests.InView(play, t => t.ReligionId == 1 && t.IsTilePossibleToPlace(1));
+        MapTile other = WorldTests.InView(play, t => t.ReligionId > 1 && !t.ContainsBuilding());
+
+        // The action checks again when the turn resolves: not on another religion's tile, not without the gold.
+        Assert.True(new BuildBuildingAction(player, temple, other).process());
+        Assert.Null(other.Building);
+        int gold = Religions.GetReligionGold(1);
+        Religions.RemoveReligionGold(1, gold - 39);
+        Assert.True(new BuildBuildingAction(player, temple, tile).process());
+        Assert.Null(tile.Building);
+        player.Controller.Religion.Gold = gold = 1000;
+        new BuildBuildingAction(player, temple, tile).process();
+        Assert.Equal(gold - 40, Religions.GetReligionGold(1));
+
+        // An upgrade charges the level it reaches.
+        new UpgradeBuildingAction(player, tile.Building, tile).process();
+        Assert.Equal(1, tile.BuildingLevel);
+        Assert.Equal(gold - 40 - 60, Religions.GetReligionGold(1));
     }
 }
