@@ -103,16 +103,17 @@ public class BuildingsTests
     [Fact]
     public void EachWeaponIsPlacedAcceptedAndStrikesItsArea()
     {
-        // The first CPU religion, grown a little, takes the four strikes; the second keeps the game going.
+        // The two CPU religions, grown a little: the larger takes each strike, so the game goes on.
         Play play = Rich().Do("slide timeSlider 1");
-        Until(play, () => Religions.GetReligionTilesCount(2) >= 4);
+        Until(play, () => Religions.GetReligionTilesCount(2) >= 3 && Religions.GetReligionTilesCount(3) >= 3);
         List<WeaponAttack> attacks = SceneSetup.Get<List<WeaponAttack>>(GameManager.Instance.AttacksManager, "attacks");
         foreach (string weapon in new[] { "BOMB", "PLAGUE", "FIRESTORM", "ARMAGEDDON" })
         {
             // A view switch before a tile is picked keeps the placement going.
             Buy(play, "WEAPONS", weapon).Do("click ShowTerrain", "click ShowReligions");
             int destroyed = GameManager.Instance.Score.DestroyedTiles;
-            play.Do("tap " + WorldTests.InView(play, t => t.ReligionId == 2).ID, "click Accept");
+            int cpu = Religions.GetReligionTilesCount(2) >= Religions.GetReligionTilesCount(3) ? 2 : 3;
+            play.Do("tap " + WorldTests.InView(play, t => t.ReligionId == cpu).ID, "click Accept");
             Until(play, () => attacks.Count > 0);
             Until(play, () => attacks.Count == 0);
             Assert.True(GameManager.Instance.Score.DestroyedTiles > destroyed, weapon);
