@@ -44,7 +44,9 @@ public class TokensTreeLogTests
     public void GodTokensAppearAndHoldingOneAddsAToken()
     {
         Play play = Started();
-        for (int i = 0; i < 300 && !(Play.IsActive("GodToken(Clone)") && InView(Host.Find("GodToken(Clone)").transform.position)); i++) play.Do("wait 1");
+        // A token in view with more than half of its time left, so that it is still there when tapped.
+        for (int i = 0; i < 300 && !(Play.IsActive("GodToken(Clone)") && InView(Host.Find("GodToken(Clone)").transform.position)
+            && SceneSetup.Get<Transform>(Play.Find<GodToken>("GodToken(Clone)"), "haze").localScale.y > 2.5f); i++) play.Do("wait 1");
         Assert.Equal(0, GameManager.Instance.ReligionsManager.GetReligionTokens(1));
 
         play.Do("tap GodToken(Clone)", "wait 5");
