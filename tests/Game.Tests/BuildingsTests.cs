@@ -25,6 +25,8 @@ public class BuildingsTests
         return play.Do("click " + category, "wait 1", "click " + building + "/Buy", "wait 1");
     }
 
+    static string[] Log() { return Play.Find<Transform>("logsNode").GetComponentsInChildren<LogItem>().Select(i => SceneSetup.Get<UILabel>(i, "text").text).ToArray(); }
+
     static MapTile Free(Play play) { return WorldTests.InView(play, t => t.ReligionId == 1 && t.IsTilePossibleToPlace(1)); }
 
     /// <summary>A started world with the expansion placed and gold to spend.</summary>
@@ -32,7 +34,7 @@ public class BuildingsTests
     {
         Play play = WorldTests.StartWorld().Do("wait 2");
         GameManager.Instance.ExpansionPlaced = true;
-        Religions.AddReligionGold(1, 1000);
+        GameManager.Instance.Player.Controller.Religion.Gold += 1000;
         return play.Do("wait 1");
     }
 
@@ -98,6 +100,8 @@ public class BuildingsTests
         Until(play, () => tile.BuildingLevel == 1);
         Assert.Equal(1, tile.BuildingLevel);
         Assert.True(Religions.GetReligionGold(1) < gold - 60 + 10);
+        Assert.Contains("Strengthening territory", Log());
+        Assert.Contains("Upgraded Temple", Log());
     }
 
     [Fact]
@@ -118,6 +122,7 @@ public class BuildingsTests
             Until(play, () => attacks.Count == 0);
             Assert.True(GameManager.Instance.Score.DestroyedTiles > destroyed, weapon);
         }
+        Assert.Contains("Performing attack.", Log());
     }
 
     [Fact]
@@ -217,5 +222,17 @@ public class BuildingsTests
         new UpgradeBuildingAction(player, tile.Building, tile).process();
         Assert.Equal(1, tile.BuildingLevel);
         Assert.Equal(gold - 40 - 60, Religions.GetReligionGold(1));
+    }
+
+    [Fact]
+    public void ANaturalExpansionCarriesItsFirstTilesReligionAlongItsPath()
+    {
+        new Play().NewGame();
+        NaturalExpansion natural = Map.ExpansionManager.GetRandomNaturalExpansion();
+        List<MapTile> path = SceneSetup.Get<List<MapTile>>(natural, "pathTiles");
+        path[0].InitializeReligion(path[1].ReligionId == 1 ? 2 : 1, 1f, 1f);
+        float boost = SceneSetup.Get<float>(path[1], "localBoost");
+        natural.UpdateExpansion();
+        Assert.True(SceneSetup.Get<float>(path[1], "localBoost") < boost);
     }
 }
