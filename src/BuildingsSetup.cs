@@ -30,6 +30,7 @@ public static class BuildingsSetup
             _scrollBar.foregroundWidget = SceneSetup.Make<UIWidget>("Foreground", _scrollBar.transform);
             _scrollBar.backgroundWidget = SceneSetup.Make<UIWidget>("Background", _scrollBar.transform);
             SceneSetup.Field<TweenScale>(_view, "scaleTween").enabled = false;
+            SceneSetup.Get<TweenScale>(_view, "scaleTween").transform.localScale = new Vector3(1f, 0f, 1f);
             return _view;
         }));
 
