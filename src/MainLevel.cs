@@ -28,7 +28,7 @@ public static class MainLevel
         TreeViewController _tree = TreeSetup.Build(_ui);
         StatisticsManager _statistics = TreeSetup.BuildStatistics(_ui);
         TreeSetup.BuildInfoLog(_ui);
-        TutorialManager _tutorial = TutorialSetup.Build(_ui, _camera);
+        TutorialManager _tutorial = TutorialSetup.Build(_ui, _camera, _hud, _buildings, _tree);
 
         GameObject _waterGlobe = SceneSetup.Make("WaterGlobe", null);
         _waterGlobe.AddComponent<MeshRenderer>();
