@@ -21,7 +21,7 @@ public class TutorialTests
     /// <summary>What each state's notes ask for, in the states' order.</summary>
     static readonly Action<Play>[] Steps =
     {
-        p => p.Do("click okButton", "drag 400 0", "drag 400 0", "drag 0 200", "wait 1", "pinch 60", "wait 1", "pinch -120", "wait 1"),
+        p => p.Do("click okButton", "drag 200 100", "drag 200 100", "wait 1", "pinch 60", "wait 1", "pinch -120", "wait 1"),
         p => p.Do("click okButton", "tap " + WorldTests.InView(p, t => !t.IsWater() && t.ReligionId == 0).ID, "click yesButton", "wait 1"),
         p => p.Do("click okButton", "click ShowPopulation", "click ShowWealth", "click endOk", "wait 1"),
         p => p.Do("click okButton", "wait 1"),
