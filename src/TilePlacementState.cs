@@ -58,6 +58,7 @@ public class TilePlacementState : ABaseTutorialState
                 NGUITools.PlayTweens(confirmation, false, 9);
                 // Religion id 1 is the id TreeViewState later reads god tokens for.
                 currentTile.InitializeReligion(1, 0.05f, 0.05f);
+                TutorialManager.Instance.ShowSkip();
                 stateMachine.ChangeState(nextState);
                 ScreenNote.Hide();
             }

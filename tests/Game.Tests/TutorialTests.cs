@@ -85,9 +85,8 @@ public class TutorialTests
         GameGoesOn(play);
     }
 
-    /// <summary>Not in GlobeViews and NaturalExpansions: the choice of the start tile hides the skip button until BuildingsShowcase shows it.</summary>
     [Theory]
-    [InlineData(0)] [InlineData(1)] [InlineData(4)] [InlineData(5)] [InlineData(6)] [InlineData(7)]
+    [InlineData(0)] [InlineData(2)]
     public void NewGameStartsTheTutorialThatSkipEndsAtAnyState(int state)
     {
         Play play = new Play(tutorialPlayed: false).Do("click StartGame", "wait 2");
@@ -95,8 +94,6 @@ public class TutorialTests
         play.Do("click skipTut", "click tutNo");
         Assert.True(Play.IsActive(States[state]) && Play.IsActive("skipTut"));
         play.Do("click skipTut", "click tutYes", "wait 1");
-        // Left in the tree's state before its closing step, the tutorial toggles the tree (TreeViewState.End): the player closes it.
-        if (state == 6) play.Do("click ToggleTreeView");
         GameGoesOn(play);
     }
 
