@@ -21,10 +21,6 @@ public class AITaskDevelopReligion : AITask {
 			
 
 			if(buildingModel!= null&&buildingModel.GetCost(0)<=controller.Religion.Gold){
-				// Gold is reduced now, when the action is queued, so any later purchase in the
-				// same turn sees the lower amount.
-				controller.Religion.Gold-=buildingModel.GetCost(0);
-		        
 				Debug.Log ("CHOOSEN!!!!  "+ buildingModel.Name);
 
 				Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, tile),GameManager.Instance.Player.CurrentTurn);

@@ -26,7 +26,7 @@ public class InfluenceMapCreator
 
 	public bool HasFinished()
 	{
-		return isRunning;
+		return !isRunning;
 	}
 
 	public bool IsReligionThreatened()
@@ -127,7 +127,7 @@ public class InfluenceMapCreator
 	{
 		while (true)
 		{
-			if (!started)
+			while (!started)
 			{
 				yield return null;
 			}
@@ -194,6 +194,7 @@ public class InfluenceMapCreator
 			}
 
 			isRunning = false;
+			started = false;
 		}
 	}
 
