@@ -1,5 +1,5 @@
 // The CPU players' jobs as a player meets them (host commands): each CPU religion acts over the days at its
-// difficulty, and one can lose all its tiles to the player's weapon.
+// difficulty, and one can lose all its tiles to the player's weapon; then the rules the AI acts by.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,9 +26,7 @@ public class AITests
             // The first CPU hard, the second easy, the third as the settings hold it.
             play = new Play().Do("click ToggleSettings", "slide cpu1Slider 1", "slide cpu2Slider 0");
             while (GameManager.Instance.DifficultySettings.CPUPlayers != cpus) play.Do("click ToggleCPUPlayers");
-            play.NewGame();
-            MapTile start = WorldTests.InView(play, t => !t.IsWater() && t.ReligionId == 0 && WorldTests.Map.MapTiles.All(o => o.ReligionId < 2 || (o.Position - t.Position).magnitude > 60f));
-            play.Do("tap " + start.ID, "click Accept", "slide timeSlider 1");
+            Begin(FarFromCpus, play).Do("slide timeSlider 1");
             int[] cpu = Enumerable.Range(2, cpus).ToArray();
             Dictionary<int, int> firstDay = new Dictionary<int, int>();
             for (int i = 0; i < 40 && (firstDay.Count < cpus || !cpu.Any(r => Religions.GetReligionTiles(r).Any(t => t.Building != null))); i++)
@@ -50,5 +48,96 @@ public class AITests
         for (int i = 0; i < 20 && !Play.IsActive("victory"); i++) play.Do("wait 1");
         Assert.Equal(0, Religions.GetReligionTilesCount(2));
         Assert.True(Play.IsActive("victory"));
+    }
+
+    /// <summary>A new game begun on a free land tile in view that the test's condition picks.</summary>
+    static Play Begin(Func<MapTile, bool> match, Play play = null)
+    {
+        play = (play ?? new Play()).NewGame();
+        return play.Do("tap " + WorldTests.InView(play, t => !t.IsWater() && t.ReligionId == 0 && match(t)).ID, "click Accept");
+    }
+
+    /// <summary>Away from the CPU religions, so that the days go on.</summary>
+    static bool FarFromCpus(MapTile tile)
+    {
+        return WorldTests.Map.MapTiles.All(o => o.ReligionId < 2 || (o.Position - tile.Position).magnitude > 60f);
+    }
+
+    [Fact]
+    public void ABorderingReligionIsAThreatOnceTheMapIsBuiltAndTheThreatTasksAttackDefendAndStrike()
+    {
+        Play play = Begin(t => t.GetNeighbours().Any(n => n.ReligionId > 1));
+        MapTile start = Religions.GetReligionTiles(1).Single();
+        InfluenceMapCreator creator = new InfluenceMapCreator();
+        // Each request is built anew, and the map is given only then.
+        for (int request = 0; request < 2; request++)
+        {
+            creator.BuildReligionInfluenceMap(1, 0.5f);
+            Assert.False(creator.HasFinished());
+            Assert.Null(creator.GetBuildedMap());
+            play.Do("wait 1");
+            Assert.True(creator.HasFinished());
+            Assert.True(creator.IsReligionThreatened());
+            Assert.Contains(creator.GetThreatenedTiles(), t => t.ReligionId > 1);
+            Assert.True(creator.GetBuildedMap().InfluenceValues[start.ID] > 0);
+        }
+
+        // On the threatened start tile, without income: an attack expands, a defence upgrades, the dearest weapon within the gold strikes the enemy's expansion.
+        AController controller = GameManager.Instance.Player.Controller;
+        controller.Religion.GoldMultiplier = 0f;
+        HashSet<MapTile> threatened = new HashSet<MapTile> { start };
+        Action<AITask, int> run = (task, gold) => { controller.Religion.Gold = gold; Assert.True(task.ProcessTask()); play.Do("wait 2"); };
+        run(new AttackTask(controller) { boarderTiles = threatened, threatenedTiles = threatened }, 60);
+        Assert.Equal("Medium Radial", start.Building.Name);
+        Assert.Equal(10, controller.Religion.Gold);
+        run(new DefendTask(controller) { boarderTiles = threatened, threatenedTiles = threatened }, 100);
+        Assert.Equal(1, start.BuildingLevel);
+        Assert.Equal(20, controller.Religion.Gold);
+        int rival = Enumerable.Range(2, Religions.ReligionsCount - 2).OrderBy(Religions.GetReligionTilesCount).Last();
+        MapTile enemy = Religions.GetReligionTiles(rival).OrderBy(t => (t.Position - start.Position).magnitude).Last();
+        new BuildBuildingAction(Religions.GetPlayer(enemy.ReligionId), WorldTests.Radial(), enemy).process();
+        run(new WeaponTask(controller) { closestEnemyReligionId = enemy.ReligionId }, 70);
+        Assert.Contains("Performing attack.", Log(1));
+        Assert.Equal(10, controller.Religion.Gold);
+    }
+
+    [Fact]
+    public void DevelopExpandsFirstThenBuildsAndUpgradesPayingOnceButBuysTreeItemsBeforeAll()
+    {
+        // The player's religion run by the AI's development rules, without income: gold moves only by what is paid.
+        Play play = Begin(t => t.GetNeighbours().Any(n => !n.IsWater() && n.ReligionId == 0) && FarFromCpus(t));
+        AController controller = GameManager.Instance.Player.Controller;
+        Religion religion = controller.Religion;
+        MapTile start = religion.TakenTiles.Single();
+        religion.GoldMultiplier = 0f;
+        religion.GodTokens = 0;
+        Action<AITask, int> run = (task, gold) => { religion.Gold = gold; task.ProcessTask(); play.Do("wait 2"); };
+
+        // One tile, no building: the radial expansion is forced.
+        run(new AITaskDevelop(controller), 60);
+        Assert.Equal("Medium Radial", start.Building.Name);
+        Assert.Equal(10, religion.Gold);
+        for (int i = 0; i < 20 && religion.TakenTiles.Count < 2; i++) play.Do("wait 1");
+
+        // A religion building: the best within the gold, on a free border tile, paid once.
+        run(new AITaskDevelopReligion(controller), 45);
+        MapTile temple = religion.TakenTiles.Single(t => t.Building != null && t.Building.Name == "Temple");
+        Assert.Equal(5, religion.Gold);
+
+        // Under half the buildings' levels reached: the cheapest affordable upgrade.
+        run(new AITaskDevelop(controller), 100);
+        Assert.Equal(1, temple.BuildingLevel);
+        Assert.Equal(0, start.BuildingLevel);
+        Assert.Equal(40, religion.Gold);
+        Assert.Contains("Upgraded Temple", Log(1));
+
+        // God tokens: a tree item is bought before any building or upgrade.
+        religion.GodTokens = 10;
+        run(new AITaskDevelop(controller), 100);
+        Assert.Contains("Parameters expanded", Log(1));
+        Assert.True(religion.GodTokens < 10);
+        Assert.Equal(1, temple.BuildingLevel);
+        Assert.Equal(0, start.BuildingLevel);
+        Assert.Equal(2, religion.Buildings.Count);
     }
 }
