@@ -26,7 +26,7 @@ public class AITests
             // The first CPU hard, the second easy, the third as the settings hold it.
             play = new Play().Do("click ToggleSettings", "slide cpu1Slider 1", "slide cpu2Slider 0");
             while (GameManager.Instance.DifficultySettings.CPUPlayers != cpus) play.Do("click ToggleCPUPlayers");
-            Begin(FarFromCpus, play).Do("slide timeSlider 1");
+            WorldTests.StartWorld(play, FarFromCpus).Do("slide timeSlider 1");
             int[] cpu = Enumerable.Range(2, cpus).ToArray();
             Dictionary<int, int> firstDay = new Dictionary<int, int>();
             for (int i = 0; i < 40 && (firstDay.Count < cpus || !cpu.Any(r => Religions.GetReligionTiles(r).Any(t => t.Building != null))); i++)
@@ -50,15 +50,8 @@ public class AITests
         Assert.True(Play.IsActive("victory"));
     }
 
-    /// <summary>A new game begun on a free land tile in view that the test's condition picks.</summary>
-    static Play Begin(Func<MapTile, bool> match, Play play = null)
-    {
-        play = (play ?? new Play()).NewGame();
-        return play.Do("tap " + WorldTests.InView(play, t => !t.IsWater() && t.ReligionId == 0 && match(t)).ID, "click Accept");
-    }
-
     /// <summary>Away from the CPU religions, so that the days go on.</summary>
-    static bool FarFromCpus(MapTile tile)
+    internal static bool FarFromCpus(MapTile tile)
     {
         return WorldTests.Map.MapTiles.All(o => o.ReligionId < 2 || (o.Position - tile.Position).magnitude > 60f);
     }
@@ -66,7 +59,7 @@ public class AITests
     [Fact]
     public void ABorderingReligionIsAThreatOnceTheMapIsBuiltAndTheThreatTasksAttackDefendAndStrike()
     {
-        Play play = Begin(t => t.GetNeighbours().Any(n => n.ReligionId > 1));
+        Play play = WorldTests.StartWorld(null, t => t.GetNeighbours().Any(n => n.ReligionId > 1));
         MapTile start = Religions.GetReligionTiles(1).Single();
         InfluenceMapCreator creator = new InfluenceMapCreator();
         // Each request is built anew, and the map is given only then.
@@ -105,7 +98,7 @@ public class AITests
     public void DevelopExpandsFirstThenBuildsAndUpgradesPayingOnceButBuysTreeItemsBeforeAll()
     {
         // The player's religion run by the AI's development rules, without income: gold moves only by what is paid.
-        Play play = Begin(t => t.GetNeighbours().Any(n => !n.IsWater() && n.ReligionId == 0) && FarFromCpus(t));
+        Play play = WorldTests.StartWorld(null, t => t.GetNeighbours().Any(n => !n.IsWater() && n.ReligionId == 0) && FarFromCpus(t));
         AController controller = GameManager.Instance.Player.Controller;
         Religion religion = controller.Religion;
         MapTile start = religion.TakenTiles.Single();

@@ -32,7 +32,7 @@ public class BuildingsTests
     /// <summary>A started world with the expansion placed and gold to spend.</summary>
     static Play Rich()
     {
-        Play play = WorldTests.StartWorld().Do("wait 2");
+        Play play = WorldTests.StartWorld(null, AITests.FarFromCpus).Do("wait 2");
         GameManager.Instance.ExpansionPlaced = true;
         GameManager.Instance.Player.Controller.Religion.Gold += 1000;
         return play.Do("wait 1");

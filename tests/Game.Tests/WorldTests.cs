@@ -47,11 +47,11 @@ public class WorldTests
             && Physics.Raycast(Camera.main.ScreenPointToRay(point), out hit, 1000f, LayersMasks.MAP) && hit.collider.gameObject == tile.Transform.gameObject;
     }
 
-    /// <summary>A new game whose start tile, a free land tile in view, is accepted: the days begin.</summary>
-    internal static Play StartWorld(Play play = null)
+    /// <summary>A new game whose start tile, a free land tile in view (that the condition picks), is accepted: the days begin.</summary>
+    internal static Play StartWorld(Play play = null, Func<MapTile, bool> match = null)
     {
         play = (play ?? new Play()).NewGame();
-        return play.Do("tap " + InView(play, t => !t.IsWater() && t.ReligionId == 0).ID, "click Accept", "wait 1");
+        return play.Do("tap " + InView(play, t => !t.IsWater() && t.ReligionId == 0 && (match == null || match(t))).ID, "click Accept", "wait 1");
     }
 
     /// <summary>A radial building as the buildings data holds one: its expansion reaches two tiles.</summary>
