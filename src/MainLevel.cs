@@ -22,13 +22,13 @@ public static class MainLevel
         BuildMenu(_ui, _hud);
         BuildPopups(_ui, _hud);
 
-        GlobeCamera _camera = BuildCamera();
+        BuildCamera();
 
         BuildingsManager _buildings = BuildingsSetup.Build(_ui, _root, _hud);
         TreeViewController _tree = TreeSetup.Build(_ui);
         StatisticsManager _statistics = TreeSetup.BuildStatistics(_ui);
         TreeSetup.BuildInfoLog(_ui);
-        TutorialManager _tutorial = TutorialSetup.Build(_ui, _camera, _hud, _buildings, _tree);
+        TutorialManager _tutorial = TutorialSetup.Build(_ui, _hud, _buildings, _tree);
 
         GameObject _waterGlobe = SceneSetup.Make("WaterGlobe", null);
         _waterGlobe.AddComponent<MeshRenderer>();

@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class TutorialSetup
 {
-    public static TutorialManager Build(Transform _ui, GlobeCamera _camera, HUDController _hud, BuildingsManager _buildings, TreeViewController _tree)
+    public static TutorialManager Build(Transform _ui, HUDController _hud, BuildingsManager _buildings, TreeViewController _tree)
     {
         TutorialManager _tutorial = SceneSetup.Make<TutorialManager>("Tutorial", _ui);
         SceneSetup.Button(SceneSetup.Field(_tutorial, "skipButton", null, false), _tutorial, "SkipTutorial").gameObject.name = "skipTut";
