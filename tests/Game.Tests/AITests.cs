@@ -13,8 +13,7 @@ public class AITests
     /// <summary>The info log's entries in a religion's colour: the actions of its turns.</summary>
     static List<string> Log(int religion)
     {
-        return Engine.SceneObjects.Select(go => go.GetComponent<LogItem>()).Where(i => i != null).Select(i => i.GetComponentsInChildren<UILabel>().First())
-            .Where(l => l.color == MapColors.GetColorForReligion(religion, 1)).Select(l => l.text).ToList();
+        return Play.Log().Where(l => l.color == MapColors.GetColorForReligion(religion, 1)).Select(l => l.text).ToList();
     }
 
     [Fact]
@@ -45,7 +44,7 @@ public class AITests
         HashSet<MapTile> land = Religions.GetReligionTiles(2);
         MapTile centre = land.OrderBy(t => land.Max(o => (o.Position - t.Position).magnitude)).First();
         play.Do("tap " + WorldTests.InView(play, t => t == centre).ID, "click Accept");
-        for (int i = 0; i < 20 && !Play.IsActive("victory"); i++) play.Do("wait 1");
+        play.Until(() => Play.IsActive("victory"), 20);
         Assert.Equal(0, Religions.GetReligionTilesCount(2));
         Assert.True(Play.IsActive("victory"));
     }
@@ -110,7 +109,7 @@ public class AITests
         run(new AITaskDevelop(controller), 60);
         Assert.Equal("Medium Radial", start.Building.Name);
         Assert.Equal(10, religion.Gold);
-        for (int i = 0; i < 20 && religion.TakenTiles.Count < 2; i++) play.Do("wait 1");
+        play.Until(() => religion.TakenTiles.Count >= 2, 20);
 
         // A religion building: the best within the gold, on a free border tile, paid once.
         run(new AITaskDevelopReligion(controller), 45);

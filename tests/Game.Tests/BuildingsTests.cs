@@ -12,20 +12,12 @@ public class BuildingsTests
     static ReligionsManager Religions { get { return GameManager.Instance.ReligionsManager; } }
     static List<AExpansion> Expansions { get { return SceneSetup.Get<List<AExpansion>>(Map.ExpansionManager, "expansions"); } }
 
-    /// <summary>Waits, at most a minute, until the condition holds.</summary>
-    internal static void Until(Play play, Func<bool> condition)
-    {
-        for (int i = 0; i < 60 && !condition(); i++) play.Do("wait 1");
-    }
-
     /// <summary>Opens a category of the buildings menu and buys the named building or weapon there.</summary>
     internal static Play Buy(Play play, string category, string building)
     {
         if (SceneSetup.Get<TweenPosition>(BuildingsManager.Instance, "categoriesTween").transform.localPosition.y == 50f) play.Do("click categoryButton", "wait 1");
         return play.Do("click " + category, "wait 1", "click " + building + "/Buy", "wait 1");
     }
-
-    static string[] Log() { return Play.Find<Transform>("logsNode").GetComponentsInChildren<LogItem>().Select(i => SceneSetup.Get<UILabel>(i, "text").text).ToArray(); }
 
     static MapTile Free(Play play) { return WorldTests.InView(play, t => t.ReligionId == 1 && t.IsTilePossibleToPlace(1)); }
 
@@ -43,7 +35,7 @@ public class BuildingsTests
     {
         MapTile tile = Free(Buy(play, "BUILDINGS", "TEMPLE"));
         play.Do("tap " + tile.ID, "click Accept");
-        Until(play, () => tile.Building != null && !tile.Building.isBeingBuild);
+        play.Until(() => tile.Building != null && !tile.Building.isBeingBuild);
         return tile;
     }
 
@@ -57,7 +49,7 @@ public class BuildingsTests
         int gold = Religions.GetReligionGold(1);
         MapTile tile = Free(Buy(play, "EXPANSIONS", "MEDIUM RADIAL"));
         play.Do("tap " + tile.ID, "click Accept");
-        Until(play, () => tile.Building != null);
+        play.Until(() => tile.Building != null);
         Assert.Equal("Medium Radial", tile.Building.Name);
         Assert.True(tile.Building.BuildingExpansion is RadialExpansion && Expansions.Contains(tile.Building.BuildingExpansion));
         Assert.True(Religions.GetReligionGold(1) < gold - 50 + 10);
@@ -79,7 +71,7 @@ public class BuildingsTests
         WorldMap.GetMapAreaOtherThanReligion(ref area, start, 6, 1);
         MapTile end = WorldTests.InView(play, area.Contains);
         play.Do("tap " + end.ID);
-        Until(play, () => start.Building != null);
+        play.Until(() => start.Building != null);
         DirectionalExpansion road = (DirectionalExpansion)start.Building.BuildingExpansion;
         Assert.Same(end, road.EndTile);
     }
@@ -97,11 +89,11 @@ public class BuildingsTests
 
         int gold = Religions.GetReligionGold(1);
         play.Do("tap " + tile.ID, "wait 1", "click BuildingUpgradeItemView(Clone)/Buy", "wait 2");
-        Until(play, () => tile.BuildingLevel == 1);
+        play.Until(() => tile.BuildingLevel == 1);
         Assert.Equal(1, tile.BuildingLevel);
         Assert.True(Religions.GetReligionGold(1) < gold - 60 + 10);
-        Assert.Contains("Strengthening territory", Log());
-        Assert.Contains("Upgraded Temple", Log());
+        Assert.Contains(Play.Log(), l => l.text == "Strengthening territory");
+        Assert.Contains(Play.Log(), l => l.text == "Upgraded Temple");
     }
 
     [Fact]
@@ -109,7 +101,7 @@ public class BuildingsTests
     {
         // The two CPU religions, grown a little: the larger takes each strike, so the game goes on.
         Play play = Rich().Do("slide timeSlider 1");
-        Until(play, () => Religions.GetReligionTilesCount(2) >= 3 && Religions.GetReligionTilesCount(3) >= 3);
+        play.Until(() => Religions.GetReligionTilesCount(2) >= 3 && Religions.GetReligionTilesCount(3) >= 3);
         List<WeaponAttack> attacks = SceneSetup.Get<List<WeaponAttack>>(GameManager.Instance.AttacksManager, "attacks");
         foreach (string weapon in new[] { "BOMB", "PLAGUE", "FIRESTORM", "ARMAGEDDON" })
         {
@@ -118,11 +110,11 @@ public class BuildingsTests
             int destroyed = GameManager.Instance.Score.DestroyedTiles;
             int cpu = Religions.GetReligionTilesCount(2) >= Religions.GetReligionTilesCount(3) ? 2 : 3;
             play.Do("tap " + WorldTests.InView(play, t => t.ReligionId == cpu).ID, "click Accept");
-            Until(play, () => attacks.Count > 0);
-            Until(play, () => attacks.Count == 0);
+            play.Until(() => attacks.Count > 0);
+            play.Until(() => attacks.Count == 0);
             Assert.True(GameManager.Instance.Score.DestroyedTiles > destroyed, weapon);
         }
-        Assert.Contains("Performing attack.", Log());
+        Assert.Contains(Play.Log(), l => l.text == "Performing attack.");
     }
 
     [Fact]
@@ -132,7 +124,7 @@ public class BuildingsTests
         MapTile target = WorldTests.InView(play, t => t.ReligionId > 1 && !t.ContainsBuilding());
         target.AddBuilding(BuildingsManager.Instance.GetBuildingModel(2));
         Buy(play, "WEAPONS", "BOMB").Do("tap " + target.ID, "click Accept");
-        Until(play, () => Play.IsActive("Coin(Clone)"));
+        play.Until(() => Play.IsActive("Coin(Clone)"));
         Assert.True(target.IsBuildingDestroyed());
         Coin coin = Play.Find<Coin>("Coin(Clone)");
         int gold = Religions.GetReligionGold(1);
@@ -145,10 +137,10 @@ public class BuildingsTests
     {
         MapTile start = tile = Free(Buy(play, "EXPANSIONS", "MEDIUM RADIAL"));
         play.Do("tap " + tile.ID, "click Accept", "slide timeSlider 1");
-        Until(play, () => start.Building != null);
+        play.Until(() => start.Building != null);
         AExpansion expansion = radial = tile.Building.BuildingExpansion;
         List<MapTile> area = SceneSetup.Get<List<MapTile>>(radial, "influencedTiles");
-        Until(play, () => !Expansions.Contains(expansion));
+        play.Until(() => !Expansions.Contains(expansion));
         return area;
     }
 

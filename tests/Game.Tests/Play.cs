@@ -64,6 +64,24 @@ public class Play
         return Host.Find(name).GetComponent<T>();
     }
 
+    /// <summary>Runs the game a second at a time, for at most the given seconds, until the condition holds.</summary>
+    public Play Until(Func<bool> condition, int seconds = 60)
+    {
+        for (int i = 0; i < seconds && !condition(); i++) Do("wait 1");
+        return this;
+    }
+
+    public static string Text(string name)
+    {
+        return Find<UILabel>(name).text;
+    }
+
+    /// <summary>The info log's entries: each item's label.</summary>
+    public static UILabel[] Log()
+    {
+        return Find<Transform>("logsNode").GetComponentsInChildren<LogItem>().Select(i => SceneSetup.Get<UILabel>(i, "text")).ToArray();
+    }
+
     /// <summary>A new game up to the choice of the start tile.</summary>
     public Play NewGame()
     {

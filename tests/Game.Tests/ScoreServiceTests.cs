@@ -25,16 +25,8 @@ public class ScoreServiceTests
     /// <summary>A new game begun on a free land tile that a tap on its screen point reaches.</summary>
     static void Begin(Play play)
     {
-        play.NewGame();
-        MapTile tile = GameManager.Instance.Map.MapTiles.First(t =>
-        {
-            RaycastHit hit;
-            Vector3 point = Camera.main.WorldToScreenPoint(t.Position);
-            return !t.IsWater() && t.ReligionId == 0 && point.z > 0 && point.x > 0 && point.y > 0 && point.x < Screen.width && point.y < Screen.height
-                && Physics.Raycast(Camera.main.ScreenPointToRay(point), out hit, 1000f, LayersMasks.MAP) && hit.collider.gameObject == t.Transform.gameObject;
-        });
-        play.Do("tap " + tile.ID, "click Accept", "wait 1");
-        Assert.Equal(1, tile.ReligionId);
+        WorldTests.StartWorld(play);
+        Assert.NotEqual(0, GameManager.Instance.ReligionsManager.GetReligionTilesCount(1));
     }
 
     /// <summary>The chosen religions lose every tile; the game's end check at the day's end follows.</summary>

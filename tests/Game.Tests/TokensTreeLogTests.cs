@@ -29,7 +29,6 @@ public class TokensTreeLogTests
             && p.x > 50 && p.y > 50 && p.x < Screen.width - 50 && p.y < Screen.height - 50;
     }
 
-    static string Text(string name) => Play.Find<UILabel>(name).text;
 
     static string Day() => Engine.SceneObjects.First(g => g.name == "dayLabel").GetComponent<UILabel>().text;
 
@@ -45,13 +44,13 @@ public class TokensTreeLogTests
     {
         Play play = Started();
         // A token in view with more than half of its time left, so that it is still there when tapped.
-        for (int i = 0; i < 300 && !(Play.IsActive("GodToken(Clone)") && InView(Host.Find("GodToken(Clone)").transform.position)
-            && SceneSetup.Get<Transform>(Play.Find<GodToken>("GodToken(Clone)"), "haze").localScale.y > 2.5f); i++) play.Do("wait 1");
+        play.Until(() => Play.IsActive("GodToken(Clone)") && InView(Host.Find("GodToken(Clone)").transform.position)
+            && SceneSetup.Get<Transform>(Play.Find<GodToken>("GodToken(Clone)"), "haze").localScale.y > 2.5f, 300);
         Assert.Equal(0, GameManager.Instance.ReligionsManager.GetReligionTokens(1));
 
         play.Do("tap GodToken(Clone)", "wait 5");
         Assert.Equal(1, GameManager.Instance.ReligionsManager.GetReligionTokens(1));
-        Assert.Equal("1", Text("godTokensLabel"));
+        Assert.Equal("1", Play.Text("godTokensLabel"));
     }
 
     [Fact]
@@ -89,16 +88,16 @@ public class TokensTreeLogTests
         GameManager.Instance.ReligionsManager.AddReligionGodTokens(1, 3);
         play.Do("wait 3", "click ToggleTreeView");
         Assert.Equal(0f, GameTime.TimeScale);
-        Assert.Equal("3", Text("tokens"));
+        Assert.Equal("3", Play.Text("tokens"));
 
         play.Do("click Zeal");
-        Assert.Equal("ZEAL", Text("title"));
-        Assert.Equal("Faith +10\n", Text("stats"));
-        Assert.Equal("2 / 3", Text("price"));
+        Assert.Equal("ZEAL", Play.Text("title"));
+        Assert.Equal("Faith +10\n", Play.Text("stats"));
+        Assert.Equal("2 / 3", Play.Text("price"));
         Assert.False(Play.IsActive("BuyCurrent"));
 
         play.Do("click Faith", "click BuyCurrent", "click Zeal", "wait 1");
-        Assert.Equal("2", Text("tokens"));
+        Assert.Equal("2", Play.Text("tokens"));
         Assert.True(Play.IsActive("BuyCurrent"));
         Assert.True(Play.IsActive("Crusade"));
 
@@ -113,13 +112,20 @@ public class TokensTreeLogTests
         Assert.Equal(0.05f, GameManager.Instance.ReligionsManager.GetReligionPublicity(1));
     }
 
-    [Fact]
-    public void TreeItemsAreBoughtOnlyUnlockedUnderAnOwnedParentAndWithEnoughTokens()
+    /// <summary>A CPU religion's tree, made as the program makes it, in a freshly started program.</summary>
+    static TreeData CpuTree()
     {
         new Play();
         TreeData tree = TreeViewController.Instance.GenerateTreeData();
         tree.SetReligion(new Religion(2));
         tree.SetForTree();
+        return tree;
+    }
+
+    [Fact]
+    public void TreeItemsAreBoughtOnlyUnlockedUnderAnOwnedParentAndWithEnoughTokens()
+    {
+        TreeData tree = CpuTree();
         TreeDataItem root = Node().TreeItem, zeal = Node(0).TreeItem, crusade = Node(0, 0).TreeItem;
 
         Assert.Equal(new[] { root }, tree.GetAllBuyable(10));
@@ -138,10 +144,7 @@ public class TokensTreeLogTests
     [Fact]
     public void BuyingUnderABlockingNodeBlocksTheOtherPathsAndOnlyOwnedItemsCount()
     {
-        new Play();
-        TreeData tree = TreeViewController.Instance.GenerateTreeData();
-        tree.SetReligion(new Religion(2));
-        tree.SetForTree();
+        TreeData tree = CpuTree();
         Node().TreeItem.Buy();
         Node(0).TreeItem.Buy();
         Assert.Equal(new[] { 4, 4, 2, 2 }, tree.GetAllBuyable(10).SortByCost().Select(i => i.Cost));
@@ -162,7 +165,7 @@ public class TokensTreeLogTests
     {
         Play play = Started().Do("wait 2", "click ShowStatistics", "wait 1");
         Assert.Equal(0f, GameTime.TimeScale);
-        Assert.Equal("Your religion", Text("religionLabel"));
+        Assert.Equal("Your religion", Play.Text("religionLabel"));
         UISprite[] territory = SceneSetup.Get<PieChart>(StatisticsManager.Instance, "territoryChart").GetComponentsInChildren<UISprite>().Where(s => s.name.EndsWith("(Clone)")).ToArray();
         Assert.Equal(GameManager.Instance.ReligionsManager.ReligionsCount - 1, territory.Length);
         Assert.Equal(GameManager.Instance.ReligionsManager.GetReligionTiles(1).Count / (float)GameManager.Instance.Map.MapTilesWithoutWater.Count, territory[0].fillAmount);
@@ -180,7 +183,7 @@ public class TokensTreeLogTests
         GameManager.Instance.ReligionsManager.AddReligionGodTokens(1, 1);
         play.Do("wait 3", "click ToggleTreeView", "click BuyCurrent", "wait 1", "click ToggleTreeView", "click Save", "wait 3", "click Pause", "wait 6");
         LogItem[] items = Play.Find<Transform>("logsNode").GetComponentsInChildren<LogItem>();
-        string[] texts = items.Select(i => SceneSetup.Get<UILabel>(i, "text")).Select(l => l.text + (l.color == MapColors.GetColorForReligion(1) ? " (yours)" : "")).ToArray();
+        string[] texts = Play.Log().Select(l => l.text + (l.color == MapColors.GetColorForReligion(1) ? " (yours)" : "")).ToArray();
         Assert.Contains("Everything begins", texts);
         Assert.Contains("Expanded Faith (yours)", texts);
         Assert.Contains("Parameters expanded (yours)", texts);
@@ -199,7 +202,7 @@ public class TokensTreeLogTests
         foreach (string info in new[] { "Gold", "Tokens", "Days" })
         {
             play.Do("click Show" + info + "Info");
-            Assert.Equal(SceneSetup.Get<string>(HUDController.Instance, info.ToLower() + "Info"), Text("infoLabel"));
+            Assert.Equal(SceneSetup.Get<string>(HUDController.Instance, info.ToLower() + "Info"), Play.Text("infoLabel"));
             play.Do("click Close", "wait 1");
             Assert.False(Play.IsActive("infoLabel"));
         }

@@ -11,7 +11,7 @@ public class TutorialTests
 
     static void Until(Play play, Func<bool> condition)
     {
-        for (int i = 0; i < 120 && !condition(); i++) play.Do("wait 1");
+        play.Until(condition, 120);
         Assert.True(condition());
     }
 

@@ -14,8 +14,6 @@ public class WorldTests
     internal static WorldMap Map { get { return GameManager.Instance.Map; } }
     internal static ReligionsManager Religions { get { return GameManager.Instance.ReligionsManager; } }
 
-    static string Text(string name) { return Play.Find<UILabel>(name).text; }
-
     static bool Logged(string text)
     {
         return Engine.SceneObjects.Any(go => go.GetComponent<UILabel>() != null && go.GetComponent<UILabel>().text == text);
@@ -74,18 +72,18 @@ public class WorldTests
         Assert.All(Map.MapTiles, t => Assert.All(t.GetNeighbours(), n => Assert.True(n.IsNeighbourOf(t))));
         Assert.Equal(Vector3.zero, Play.Find<Transform>("startInfo").localPosition);
         play.Do("click StartInfoClosed", "wait 1");
-        Assert.Equal("Select your starting position.", Text("ScreenNote/widget/label"));
+        Assert.Equal("Select your starting position.", Play.Text("ScreenNote/widget/label"));
 
         play.Do("tap " + InView(play, t => t.IsWater()).ID, "wait 1");
-        Assert.Equal("Religion can't be placed on water", Text("GUIPopup/mainTween/textLabel"));
+        Assert.Equal("Religion can't be placed on water", Play.Text("GUIPopup/mainTween/textLabel"));
         play.Do("click OK", "wait 1", "tap " + InView(play, t => t.ReligionId > 1).ID, "wait 1");
-        Assert.Equal("This tile is already taken by another religion", Text("GUIPopup/mainTween/textLabel"));
+        Assert.Equal("This tile is already taken by another religion", Play.Text("GUIPopup/mainTween/textLabel"));
         play.Do("click OK", "wait 1");
         Assert.False(Map.HasBegun);
 
         MapTile land = InView(play, t => !t.IsWater() && t.ReligionId == 0);
         play.Do("tap " + land.ID);
-        Assert.Equal("Confirm your starting position.", Text("ScreenNote/widget/label"));
+        Assert.Equal("Confirm your starting position.", Play.Text("ScreenNote/widget/label"));
         play.Do("click Accept", "wait 1");
         Assert.Equal(1, land.ReligionId);
         Assert.True(Map.HasBegun);
@@ -110,9 +108,9 @@ public class WorldTests
         }
         Assert.True(Map.MapTiles.Count(t => t.ReligionId > 0) > owned);
         Assert.True(tokensChanged);
-        Assert.Equal((Map.DayNo - 1).ToString(), Text("dayLabel"));
-        Assert.Equal(Religions.GetReligionGold(1).ToString(), Text("goldLabel"));
-        Assert.Equal(Religions.GetReligionTokens(1).ToString(), Text("godTokensLabel"));
+        Assert.Equal((Map.DayNo - 1).ToString(), Play.Text("dayLabel"));
+        Assert.Equal(Religions.GetReligionGold(1).ToString(), Play.Text("goldLabel"));
+        Assert.Equal(Religions.GetReligionTokens(1).ToString(), Play.Text("godTokensLabel"));
     }
 
     [Fact]
@@ -216,7 +214,7 @@ public class WorldTests
         Assert.True(Play.IsActive("StartGame"));
         Assert.False(Map.HasBegun);
         play.NewGame();
-        Assert.Equal("Select your starting position.", Text("ScreenNote/widget/label"));
+        Assert.Equal("Select your starting position.", Play.Text("ScreenNote/widget/label"));
         Assert.Equal(0, Map.DayNo);
     }
 
@@ -231,7 +229,7 @@ public class WorldTests
         Assert.False(Play.IsActive("victory"));
 
         play.Do("click Restart", "wait 2", "click StartInfoClosed", "wait 1");
-        Assert.Equal("Select your starting position.", Text("ScreenNote/widget/label"));
+        Assert.Equal("Select your starting position.", Play.Text("ScreenNote/widget/label"));
         Assert.Equal(new MapModel(4).hexTiles, Map.MapTiles.Count);
         Assert.Equal(5, Religions.ReligionsCount);
     }
@@ -245,7 +243,7 @@ public class WorldTests
         Assert.True(Play.IsActive("victory"));
         Assert.False(Play.IsActive("defeat"));
         Assert.True(GameManager.Instance.Score.FinalScore > 0);
-        Assert.Equal("Score: " + GameManager.Instance.Score.FinalScore, Text("scoreLabel"));
+        Assert.Equal("Score: " + GameManager.Instance.Score.FinalScore, Play.Text("scoreLabel"));
 
         play.Do("click ReturnToMenu", "wait 1");
         Assert.True(Play.IsActive("StartGame"));
