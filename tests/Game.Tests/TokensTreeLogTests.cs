@@ -48,7 +48,8 @@ public class TokensTreeLogTests
             && SceneSetup.Get<Transform>(Play.Find<GodToken>("GodToken(Clone)"), "haze").localScale.y > 2.5f, 300);
         Assert.Equal(0, GameManager.Instance.ReligionsManager.GetReligionTokens(1));
 
-        play.Do("tap GodToken(Clone)", "wait 5");
+        // The token is counted when the day ends; under load the game stretches its days, so wait for it.
+        play.Do("tap GodToken(Clone)").Until(() => GameManager.Instance.ReligionsManager.GetReligionTokens(1) > 0, 30);
         Assert.Equal(1, GameManager.Instance.ReligionsManager.GetReligionTokens(1));
         Assert.Equal("1", Play.Text("godTokensLabel"));
     }
