@@ -21,10 +21,10 @@ public class BuildingsTests
 
     static MapTile Free(Play play) { return WorldTests.InView(play, t => t.ReligionId == 1 && t.IsTilePossibleToPlace(1)); }
 
-    /// <summary>A started world with the expansion placed and gold to spend.</summary>
+    /// <summary>A started world, far from the CPU religions (so that no CPU reaches its first tiles soon), with the expansion placed and gold to spend.</summary>
     static Play Rich()
     {
-        Play play = WorldTests.StartWorld(null, AITests.FarFromCpus).Do("wait 2");
+        Play play = WorldTests.StartWorld(null, t => Map.MapTiles.All(o => o.ReligionId < 2 || (o.Position - t.Position).magnitude > 120f)).Do("wait 2");
         GameManager.Instance.ExpansionPlaced = true;
         GameManager.Instance.Player.Controller.Religion.Gold += 1000;
         return play.Do("wait 1");
