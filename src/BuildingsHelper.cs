@@ -50,7 +50,7 @@ public static class BuildingsHelper {
             if (_first.GetCost() < _second.GetCost()) {
                 return 1;
             }
-            return -1;
+            return _first.GetCost() == _second.GetCost() ? 0 : -1;
         });
         return buildings;
     }
@@ -90,7 +90,7 @@ public static class BuildingsHelper {
             if (_first.GetCost(_first.GetLevel() + 1) < _second.GetCost(_second.GetLevel() + 1)) {
                 return 1;
             }
-            return -1;
+            return _first.GetCost(_first.GetLevel() + 1) == _second.GetCost(_second.GetLevel() + 1) ? 0 : -1;
         });
         return buildings;
     }

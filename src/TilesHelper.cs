@@ -10,7 +10,7 @@ public static class TilesHelper
 		{
 			return 1;
 		}
-		return -1;
+		return _first.Population.Calculate() == _second.Population.Calculate() ? 0 : -1;
 	};
 
 	static Comparison<MapTile> tileComparerWealth = delegate (MapTile _first, MapTile _second)
@@ -19,7 +19,7 @@ public static class TilesHelper
 		{
 			return 1;
 		}
-		return -1;
+		return _first.Population.wealth == _second.Population.wealth ? 0 : -1;
 	};
 
 	static Comparison<MapTile> tileComparerStrength = delegate (MapTile _first, MapTile _second)
@@ -28,7 +28,7 @@ public static class TilesHelper
 		{
 			return 1;
 		}
-		return -1;
+		return _first.ReligionStrength == _second.ReligionStrength ? 0 : -1;
 	};
 
 	public static HashSet<MapTile> filterByBuildings(this HashSet<MapTile> mapTiles, bool withBuilding = false)
