@@ -22,7 +22,6 @@ namespace UnityEngine
 		static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
 		static readonly Dictionary<Type, FieldInfo[]> serialized = new Dictionary<Type, FieldInfo[]>();
 		static int batch, assetDepth;
-		static bool inFrame;
 		static string pendingLevel;
 
 		/// <summary>Set by Application.Quit; the host's loop ends on it.</summary>
@@ -62,18 +61,13 @@ namespace UnityEngine
 		/// <summary>Runs one frame of the given length.</summary>
 		public static void Frame(float deltaTime)
 		{
-			inFrame = true;
-			try
-			{
-				Time.Advance(deltaTime);
-				foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b.awoken && !b.started && b.IsActiveAndEnabled) { b.started = true; Call(b, "Start"); }
-				foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b.started && b.IsActiveAndEnabled) Call(b, "Update");
-				foreach (MonoBehaviour b in Live<MonoBehaviour>()) b.Step(false);
-				foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b.started && b.IsActiveAndEnabled) Call(b, "LateUpdate");
-				foreach (MonoBehaviour b in Live<MonoBehaviour>()) b.Step(true);
-				FlushDestroyed();
-			}
-			finally { inFrame = false; }
+			Time.Advance(deltaTime);
+			foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b.awoken && !b.started && b.IsActiveAndEnabled) { b.started = true; Call(b, "Start"); }
+			foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b.started && b.IsActiveAndEnabled) Call(b, "Update");
+			foreach (MonoBehaviour b in Live<MonoBehaviour>()) b.Step(false);
+			foreach (MonoBehaviour b in Live<MonoBehaviour>()) if (b.started && b.IsActiveAndEnabled) Call(b, "LateUpdate");
+			foreach (MonoBehaviour b in Live<MonoBehaviour>()) b.Step(true);
+			FlushDestroyed();
 			if (pendingLevel != null) { string level = pendingLevel; pendingLevel = null; BuildLevel(level); }
 		}
 
@@ -99,10 +93,11 @@ namespace UnityEngine
 		#endregion
 
 		#region Levels
+		/// <summary>As the engine does: the caller runs to its end, and the level is built at the end of the (next) frame.</summary>
 		internal static void LoadLevel(string name)
 		{
 			if (!levels.ContainsKey(name)) { Debug.LogError("Level '" + name + "' couldn't be loaded"); return; }
-			if (inFrame) pendingLevel = name; else BuildLevel(name);
+			pendingLevel = name;
 		}
 
 		static void BuildLevel(string name)

@@ -232,6 +232,7 @@ public class WorldTests
         Assert.Equal("Select your starting position.", Play.Text("ScreenNote/widget/label"));
         Assert.Equal(new MapModel(4).hexTiles, Map.MapTiles.Count);
         Assert.Equal(5, Religions.ReligionsCount);
+        Assert.DoesNotContain("Exception", play.Output.ToString());
     }
 
     [Fact]
@@ -247,5 +248,6 @@ public class WorldTests
 
         play.Do("click ReturnToMenu", "wait 1");
         Assert.True(Play.IsActive("StartGame"));
+        Assert.DoesNotContain("Exception", play.Output.ToString());
     }
 }
