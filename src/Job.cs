@@ -64,6 +64,8 @@ public class Job : IEnumerator
 
     private IEnumerator Run()
     {
+        // The routine's first step waits a frame, so the caller can finish setting up what it reads.
+        yield return null;
         while (running)
         {
             if (routine.MoveNext())
