@@ -46,6 +46,7 @@ public class Host
 				case "pinch": Pinch(Number(words[1])); break;
 				case "wait": Engine.Run(Number(words[1]), Step); break;
 				case "show": Show(); break;
+				case "tiles": Tiles(); break;
 				case "quit": Application.Quit(); break;
 				default: output.WriteLine("unknown command: " + words[0]); break;
 			}
@@ -108,18 +109,26 @@ public class Host
 	public void Tap(string target)
 	{
 		int tile;
+		Vector3 point;
 		GameObject go = int.TryParse(target, out tile)
 			? Active.FirstOrDefault(o => o.layer == LayersDefined.MAP && o.name == target)
-			: Find(target);
+			: Active.Where(o => o.name == target).FirstOrDefault(o => Hidden(o, out point) == null) ?? Find(target);
 		if (go == null) throw new ArgumentException("no tile " + target);
-		Vector3 point = Camera.main.WorldToScreenPoint(go.transform.position);
-		if (point.z <= 0 || point.x < 0 || point.y < 0 || point.x > Screen.width || point.y > Screen.height)
-			throw new ArgumentException(target + " is not in view");
-		RaycastHit hit;
-		if (Physics.Raycast(Camera.main.ScreenPointToRay(point), out hit, float.MaxValue, 1 << go.layer) && hit.collider.gameObject != go)
-			throw new ArgumentException(target + " is not in view: " + hit.collider.name + " is in front of it");
+		string hidden = Hidden(go, out point);
+		if (hidden != null) throw new ArgumentException(target + hidden);
 		for (int i = 0; i < 4; i++) Touch(point);
 		Touch();
+	}
+
+	/// <summary>Why a tap can't reach the object (off screen, or another tile or object in front of it); null when it can.</summary>
+	public static string Hidden(GameObject go, out Vector3 point)
+	{
+		point = Camera.main.WorldToScreenPoint(go.transform.position);
+		if (point.z <= 0 || point.x < 0 || point.y < 0 || point.x > Screen.width || point.y > Screen.height) return " is not in view";
+		RaycastHit hit;
+		if (Physics.Raycast(Camera.main.ScreenPointToRay(point), out hit, float.MaxValue, 1 << go.layer | LayersMasks.MAP) && hit.collider.gameObject != go)
+			return " is not in view: " + hit.collider.name + " is in front of it";
+		return null;
 	}
 
 	public void Drag(float dx, float dy)
@@ -146,16 +155,59 @@ public class Host
 		Engine.Frame(Step);
 	}
 
-	/// <summary>Prints each active label's text, each active button's path and the HUD's counters.</summary>
+	/// <summary>
+	/// Prints what is on screen: each label's text, each button's path, each sprite's name (and fill, where it is
+	/// partly filled), each slider's value; then the HUD's counters.
+	/// </summary>
 	public void Show()
 	{
-		foreach (GameObject go in Active.ToList())
+		foreach (GameObject go in Active.Where(OnScreen).ToList())
 		{
 			UILabel label = go.GetComponent<UILabel>();
 			if (label != null && label.text.Length > 0) output.WriteLine("label " + PathOf(go) + ": " + label.text.Replace("\n", " | "));
 			if (go.GetComponent<UIButton>() != null) output.WriteLine("button " + PathOf(go));
+			UISprite sprite = go.GetComponent<UISprite>();
+			if (sprite != null && (!string.IsNullOrEmpty(sprite.spriteName) || sprite.fillAmount < 1f))
+				output.WriteLine("sprite " + PathOf(go) + ": " + sprite.spriteName + (sprite.fillAmount < 1f ? " fill " + sprite.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) : ""));
+			UIProgressBar bar = go.GetComponent<UIProgressBar>();
+			if (bar != null) output.WriteLine("slider " + PathOf(go) + ": " + bar.value.ToString("0.00", CultureInfo.InvariantCulture));
 		}
 		output.WriteLine("HUD: " + string.Join(", ", new[] { "dayLabel", "goldLabel", "godTokensLabel" }.Select(n =>
 			n + " " + Engine.SceneObjects.Where(go => go.name == n).Select(go => go.GetComponent<UILabel>().text).FirstOrDefault())));
+	}
+
+	/// <summary>
+	/// Would NGUI draw it: an object under the UI root is hidden by a widget or panel above it at alpha 0, a zero
+	/// scale, or a position off the screen (the root's height is manualHeight units, its width by the screen's shape).
+	/// </summary>
+	public static bool OnScreen(GameObject go)
+	{
+		UIRoot root = NGUITools.FindInParents<UIRoot>(go);
+		if (root == null) return true;
+		for (Transform t = go.transform; t != root.transform; t = t.parent)
+		{
+			UIRect rect = t.GetComponent<UIRect>();
+			if ((rect != null && rect.alpha == 0f) || t.localScale.x == 0f || t.localScale.y == 0f) return false;
+		}
+		Vector3 position = root.transform.InverseTransformPoint(go.transform.position);
+		float half = root.manualHeight / 2f;
+		return Mathf.Abs(position.y) <= half && Mathf.Abs(position.x) <= half * Screen.width / Screen.height;
+	}
+
+	/// <summary>
+	/// Prints the tiles that a tap reaches, by owner (free land, water, each religion; yours is 1), a '*' after a
+	/// tile that carries a building; then the god tokens and coins in view, with the tile each stands over.
+	/// </summary>
+	public void Tiles()
+	{
+		if (GameManager.Instance == null || GameManager.Instance.Map.MapTiles == null) throw new ArgumentException("no globe");
+		List<MapTile> tiles = GameManager.Instance.Map.MapTiles;
+		Vector3 point;
+		foreach (IGrouping<string, MapTile> owner in tiles.Where(t => Hidden(t.Transform.gameObject, out point) == null)
+			.GroupBy(t => t.IsWater() ? "water" : t.ReligionId == 0 ? "free land" : "religion " + t.ReligionId + (t.ReligionId == 1 ? " (yours)" : ""))
+			.OrderBy(g => g.Key))
+			output.WriteLine(owner.Key + ": " + string.Join(" ", owner.Select(t => t.ID + (t.Building != null ? "*" : ""))));
+		foreach (GameObject go in Active.Where(o => (o.GetComponent<GodToken>() != null || o.GetComponent<Coin>() != null) && Hidden(o, out point) == null))
+			output.WriteLine(go.name + " over tile " + tiles.OrderBy(t => (t.Position - go.transform.position).magnitude).First().ID);
 	}
 }

@@ -25,13 +25,16 @@ public static class BuildingsSetup
         SceneSetup.Set(_manager, "categoryViewReference", Engine.MakeAsset(() =>
         {
             BuildingsCategoryView _view = SceneSetup.Make<BuildingsCategoryView>("BuildingsCategoryView", null);
-            SceneSetup.Field<UIPanel>(_view, "buildingsPanel").gameObject.AddComponent<UIScrollView>();
-            UIScrollBar _scrollBar = SceneSetup.Field<UIScrollBar>(_view, "scrollBar");
-            _scrollBar.foregroundWidget = SceneSetup.Make<UIWidget>("Foreground", _scrollBar.transform);
-            _scrollBar.backgroundWidget = SceneSetup.Make<UIWidget>("Background", _scrollBar.transform);
+            // The folding part, scaled to nothing while the category is closed, holds the list and its scroll bar.
             TweenScale _scale = SceneSetup.Field<TweenScale>(_view, "scaleTween");
             _scale.enabled = false;
             _scale.transform.localScale = new Vector3(1f, 0f, 1f);
+            UIPanel _panel = SceneSetup.Field<UIPanel>(_view, "buildingsPanel", _scale.transform);
+            _panel.gameObject.AddComponent<UIScrollView>();
+            SceneSetup.Field(_view, "buildingsTable", _panel.transform);
+            UIScrollBar _scrollBar = SceneSetup.Field<UIScrollBar>(_view, "scrollBar", _scale.transform);
+            _scrollBar.foregroundWidget = SceneSetup.Make<UIWidget>("Foreground", _scrollBar.transform);
+            _scrollBar.backgroundWidget = SceneSetup.Make<UIWidget>("Background", _scrollBar.transform);
             return _view;
         }));
 
@@ -50,8 +53,16 @@ public static class BuildingsSetup
             SceneSetup.Set(_view, "buyButton", SceneSetup.Button(_view.transform, "Buy", _view, "Buy").gameObject);
             return _view;
         });
-        SceneSetup.Set(_upgrades, "showTween", SceneSetup.Slide(SceneSetup.Make("showTween", _upgrades.transform, false), 0, new Vector3(1000f, 0f, 0f), Vector3.zero, _upgrades, "HideViewer"));
-        SceneSetup.Set(_upgrades, "cancelButton", SceneSetup.Button(_upgrades.transform, "CancelUpgrade", _upgrades, "CancelUpgrading", false).gameObject);
+        // The sliding panel holds the header, the rows and the cancel button.
+        Transform _panel = SceneSetup.Make("showTween", _upgrades.transform, false).transform;
+        SceneSetup.Set(_upgrades, "showTween", SceneSetup.Slide(_panel.gameObject, 0, new Vector3(1000f, 0f, 0f), Vector3.zero, _upgrades, "HideViewer"));
+        foreach (string _label in new[] { "buildingName", "currentStats", "currentLevel" })
+        {
+            SceneSetup.Field<UILabel>(_upgrades, _label, _panel);
+        }
+        SceneSetup.Field<UIProgressBar>(_upgrades, "progressBar", _panel);
+        SceneSetup.Field<UISprite>(_upgrades, "icon", _panel);
+        SceneSetup.Set(_upgrades, "cancelButton", SceneSetup.Button(_panel, "CancelUpgrade", _upgrades, "CancelUpgrading", false).gameObject);
         SceneSetup.Set(_upgrades, "itemReference", _item);
         SceneSetup.Set(_upgrades, "iPhoneItemReference", _item);
 
@@ -60,6 +71,11 @@ public static class BuildingsSetup
         SceneSetup.Slide(_previewTween, 10, new Vector3(1000f, 0f, 0f), Vector3.zero);
         SceneSetup.Slide(_previewTween, 9, Vector3.zero, new Vector3(1000f, 0f, 0f), _preview, "TweenFinished");
         SceneSetup.Set(_preview, "cancelButton", SceneSetup.Button(_previewTween.transform, "CancelOperation", _preview, "CancelOperation").gameObject);
+        foreach (string _label in new[] { "title", "description", "extraNote" })
+        {
+            SceneSetup.Field<UILabel>(_preview, _label, _previewTween.transform);
+        }
+        SceneSetup.Field<UISprite>(_preview, "icon", _previewTween.transform);
         _hud.buildingPreview = _preview;
         return _manager;
     }

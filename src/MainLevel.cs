@@ -147,8 +147,8 @@ public static class MainLevel
         SceneSetup.Field(_view, "basicSettings", _tween.transform);
         GameObject _advanced = SceneSetup.Field(_view, "advancedSettings", _tween.transform);
         Transform _mapSize = SceneSetup.Button(_advanced.transform, "ToggleMapSize", _controller, "ToggleMapSize").transform;
-        SceneSetup.Field<UISprite>(_view, "mapSizeSmall", _mapSize);
-        SceneSetup.Field<UISprite>(_view, "mapSizeLarge", _mapSize);
+        SceneSetup.Field<UISprite>(_view, "mapSizeSmall", _mapSize).spriteName = "Small";
+        SceneSetup.Field<UISprite>(_view, "mapSizeLarge", _mapSize).spriteName = "Large";
         SceneSetup.Field<UISprite>(_view, "cpuPlayersSprite", SceneSetup.Button(_advanced.transform, "ToggleCPUPlayers", _controller, "ToggleCPUPlayers").transform);
         SceneSetup.Slider(SceneSetup.Field<UISlider>(_view, "cpu1Slider", _advanced.transform), _controller.SetAI1Difficulty);
         SceneSetup.Slider(SceneSetup.Field<UISlider>(_view, "cpu2Slider", SceneSetup.Field(_view, "cpu2Object", _advanced.transform).transform), _controller.SetAI2Difficulty);
@@ -185,6 +185,8 @@ public static class MainLevel
         for (int i = 0; i < _views.Length; i++)
         {
             _buttons[i] = SceneSetup.Button(_switches.transform, _views[i], _hud, _views[i]);
+            _buttons[i].gameObject.AddComponent<UISprite>();
+            _buttons[i].normalSprite = "view_" + i;
             _buttons[i].pressedSprite = "view_" + i + "_chose";
             _tooltips[i] = SceneSetup.Make("Tooltip", _buttons[i].transform);
         }
@@ -262,8 +264,8 @@ public static class MainLevel
         _endTween.transform.localPosition = new Vector3(0f, -2000f, 0f);
         SceneSetup.Slide(_endTween, 900, new Vector3(0f, -2000f, 0f), Vector3.zero);
         SceneSetup.Slide(_endTween, 901, Vector3.zero, new Vector3(0f, -2000f, 0f), _end, "TweenFinished");
-        SceneSetup.Field(_end, "victory", _endTween.transform);
-        SceneSetup.Field(_end, "defeat", _endTween.transform);
+        SceneSetup.Field(_end, "victory", _endTween.transform).AddComponent<UISprite>().spriteName = "victory";
+        SceneSetup.Field(_end, "defeat", _endTween.transform).AddComponent<UISprite>().spriteName = "defeat";
         foreach (string _label in new[] { "scoreLabel", "takenTilesLabel", "lostTilesLabel", "destroyedTilesLabel", "godTokensUsedLabel" })
         {
             SceneSetup.Field<UILabel>(_end, _label, _endTween.transform);

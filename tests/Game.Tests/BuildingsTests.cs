@@ -66,7 +66,7 @@ public class BuildingsTests
         Play play = Rich();
         MapTile start = Free(Buy(play, "EXPANSIONS", "PILGRIM ROAD"));
         play.Do("tap " + start.ID, "wait 1");
-        Assert.Equal("CHOOSE\nA DESTINATION TILE.", Play.Find<UILabel>("BuildingPreview/extraNote").text);
+        Assert.Equal("CHOOSE\nA DESTINATION TILE.", Play.Find<UILabel>("BuildingPreview/tween/extraNote").text);
         HashSet<MapTile> area = new HashSet<MapTile>();
         WorldMap.GetMapAreaOtherThanReligion(ref area, start, 6, 1);
         MapTile end = WorldTests.InView(play, area.Contains);
@@ -82,7 +82,7 @@ public class BuildingsTests
         Play play = Rich();
         MapTile tile = Temple(play);
         play.Do("tap " + tile.ID, "wait 1");
-        Assert.Equal("Temple", Play.Find<UILabel>("BuildingUpgradeViewer/buildingName").text);
+        Assert.Equal("Temple", Play.Find<UILabel>("BuildingUpgradeViewer/showTween/buildingName").text);
         play.Do("click CancelUpgrade", "wait 2");
         Assert.IsType<IdleActionState>(SceneSetup.Get<ABaseActionState>(GameManager.Instance.ActionsStateMachine, "currentState"));
         Assert.Equal(0, tile.BuildingLevel);

@@ -82,6 +82,21 @@ public class Play
         return Find<Transform>("logsNode").GetComponentsInChildren<LogItem>().Select(i => SceneSetup.Get<UILabel>(i, "text")).ToArray();
     }
 
+    /// <summary>What one command prints.</summary>
+    public string Print(string command)
+    {
+        int start = Output.GetStringBuilder().Length;
+        Do(command);
+        return Output.ToString().Substring(start);
+    }
+
+    /// <summary>The numbers that the tiles listing gives for one owner ("free land", "water", "religion 2"...), '*' dropped.</summary>
+    public int[] Tiles(string owner)
+    {
+        string line = Print("tiles").Split('\n').FirstOrDefault(l => l.StartsWith(owner + ": "));
+        return line == null ? new int[0] : line.Substring(owner.Length + 2).Trim().Split(' ').Select(n => int.Parse(n.TrimEnd('*'))).ToArray();
+    }
+
     /// <summary>A new game up to the choice of the start tile.</summary>
     public Play NewGame()
     {

@@ -39,10 +39,8 @@ public class WorldTests
 
     static bool Tappable(MapTile tile)
     {
-        Vector3 point = Camera.main.WorldToScreenPoint(tile.Position);
-        RaycastHit hit;
-        return point.z > 0 && point.x >= 0 && point.y >= 0 && point.x <= Screen.width && point.y <= Screen.height
-            && Physics.Raycast(Camera.main.ScreenPointToRay(point), out hit, 1000f, LayersMasks.MAP) && hit.collider.gameObject == tile.Transform.gameObject;
+        Vector3 point;
+        return Host.Hidden(tile.Transform.gameObject, out point) == null;
     }
 
     /// <summary>A new game whose start tile, a free land tile in view (that the condition picks), is accepted: the days begin.</summary>
