@@ -25,8 +25,8 @@ public static class MainLevel
         BuildCamera();
 
         BuildingsManager _buildings = BuildingsSetup.Build(_ui, _root, _hud);
-        TreeViewController _tree = TreeSetup.Build(_ui);
-        StatisticsManager _statistics = TreeSetup.BuildStatistics(_ui);
+        TreeViewController _tree = TreeSetup.Build(_ui, _hud);
+        StatisticsManager _statistics = TreeSetup.BuildStatistics(_ui, _hud);
         TreeSetup.BuildInfoLog(_ui);
         TutorialManager _tutorial = TutorialSetup.Build(_ui, _hud, _buildings, _tree);
 

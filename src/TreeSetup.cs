@@ -65,13 +65,13 @@ public static class TreeSetup
         return _object;
     }
 
-    public static TreeViewController Build(Transform _ui)
+    public static TreeViewController Build(Transform _ui, HUDController _hud)
     {
         TreeViewController _tree = SceneSetup.Make<TreeViewController>("TreeView", _ui);
         SceneSetup.Set(_tree, "visibilityDepth", 2);
 
-        // The button that opens and closes the tree, shown once the game is on.
-        GameObject _buttonTween = SceneSetup.Field(_tree, "buttonTween", null, false);
+        // The button that opens and closes the tree, in the HUD that the menu hides; a new game hides it until its start.
+        GameObject _buttonTween = SceneSetup.Field(_tree, "buttonTween", _hud.pauseRoot.transform.parent);
         Transform _toggle = SceneSetup.Button(_buttonTween.transform, "ToggleTreeView", _tree, "ToggleTreeView").transform;
         SceneSetup.Field(_tree, "treeViewButtonSprite", _toggle);
         SceneSetup.Field(_tree, "treeViewExitButtonSprite", _toggle, false);
@@ -135,12 +135,13 @@ public static class TreeSetup
         return _tree;
     }
 
-    public static StatisticsManager BuildStatistics(Transform _ui)
+    public static StatisticsManager BuildStatistics(Transform _ui, HUDController _hud)
     {
         StatisticsManager _statistics = SceneSetup.Make<StatisticsManager>("Statistics", _ui);
         SceneSetup.Set(_statistics, "religionBarRef", SceneSetup.Prefab<ReligionBar>("ReligionBar"));
 
-        UIButton _open = SceneSetup.Button(_statistics.transform, "ShowStatistics", _statistics, "ToggleVisibility", false);
+        // The button that opens the statistics, in the HUD as the tree's button.
+        UIButton _open = SceneSetup.Button(_hud.pauseRoot.transform.parent, "ShowStatistics", _statistics, "ToggleVisibility");
         SceneSetup.Set(_statistics, "mainButton", _open.gameObject);
         SceneSetup.Field(_statistics, "buttonSprite", _open.transform);
         SceneSetup.Field(_statistics, "buttonExitSprite", _open.transform, false);

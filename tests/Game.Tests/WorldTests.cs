@@ -182,8 +182,11 @@ public class WorldTests
         Dictionary<string, string[]> saved = Saved();
         int day = int.Parse(saved["WORLD_DATA"][0]);
 
-        // The program again, with the same saved settings: Continue, save at once, play on, quit.
-        string output = RunHost("click Continue", "wait 1", "click Save", "wait 3", "show", "click Pause", "click Quit", "show");
+        // The program again, with the same saved settings: the menu has no buildings button; Continue, save at once, play on,
+        // open the tree and the statistics, quit.
+        string output = RunHost("click categoryButton", "click Continue", "wait 1", "click Save", "wait 3", "show", "click ToggleTreeView", "wait 1", "click Faith",
+            "click ToggleTreeView", "wait 1", "click ShowStatistics", "wait 1", "click CloseStatistics", "wait 1", "click categoryButton", "wait 1", "click Pause", "click Quit", "show");
+        Assert.Equal(new[] { "no active object categoryButton" }, output.Split('\n').Where(l => l.StartsWith("no active object") || l.EndsWith(" refused")));
         Dictionary<string, string[]> again = Saved();
         Assert.Equal(day, int.Parse(again["WORLD_DATA"][0]));
         foreach (string key in saved.Keys.Where(k => k.StartsWith("TILE_DATA_")))
