@@ -5,20 +5,10 @@ using Xunit;
 
 public class TokensTreeLogTests
 {
-    /// <summary>A new game whose start tile (a free land tile in view, free land all round it) is accepted.</summary>
+    /// <summary>A new game whose start tile (free land all round it, away from the CPU religions, so that the game goes on) is accepted.</summary>
     static Play Started()
     {
-        Play play = new Play().NewGame();
-        MapTile tile = GameManager.Instance.Map.MapTiles.First(t => Tappable(t) && t.GetNeighbours().Concat(new[] { t }).All(n => !n.IsWater() && n.ReligionId == 0));
-        return play.Do("tap " + tile.ID, "click Accept");
-    }
-
-    /// <summary>A tile that a touch at its centre reaches first.</summary>
-    static bool Tappable(MapTile tile)
-    {
-        RaycastHit hit;
-        return InView(tile.Position) && Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(tile.Position)), out hit, 1000f, LayersMasks.MAP)
-            && hit.collider.GetComponent<HexTileTrigger>().Tile == tile;
+        return WorldTests.StartWorld(null, t => t.GetNeighbours().All(n => !n.IsWater() && n.ReligionId == 0) && AITests.FarFromCpus(t));
     }
 
     /// <summary>On the globe's side that faces the camera, inside the screen.</summary>

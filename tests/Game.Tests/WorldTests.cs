@@ -91,11 +91,8 @@ public class WorldTests
     [Fact]
     public void DaysPassReligionsSpreadAndTheHudFollows()
     {
-        Play play = new Play().NewGame();
-        // A start beside a CPU religion's tile: the land tiles between the two are contested.
-        MapTile start = InView(play, t => !t.IsWater() && t.ReligionId == 0 && t.GetNeighbours().Any(n => n.ReligionId > 1
-            && n.GetNeighbours().Any(s => s.IsNeighbourOf(t) && !s.IsWater() && s.Population.population > 0)));
-        play.Do("tap " + start.ID, "click Accept", "slide timeSlider 1");
+        // Away from the CPU religions, so that none takes the start tile and ends the game while the days are counted.
+        Play play = StartWorld(null, AITests.FarFromCpus).Do("slide timeSlider 1");
         int owned = Map.MapTiles.Count(t => t.ReligionId > 0);
         int tokens = Religions.GetReligionTokens(2);
         bool tokensChanged = false;
@@ -133,7 +130,7 @@ public class WorldTests
     [Fact]
     public void TheTimeSliderSpeedsTheDaysAndPauseStopsThem()
     {
-        Play play = StartWorld();
+        Play play = StartWorld(null, AITests.FarFromCpus);
         int day = Map.DayNo;
         play.Do("wait 10");
         int slow = Map.DayNo - day;
