@@ -39,12 +39,16 @@ public class AITests
             Assert.Equal(1f, ((CpuController)Religions.GetPlayer(2).Controller).DifficultyLevel);
             if (cpus > 1) Assert.True(firstDay[3] > firstDay[2], "the easy CPU acts later: day " + firstDay[3] + " against " + firstDay[2]);
         }
-        // With one CPU, a plague on the middle of its land takes all its tiles: the player wins.
-        play.Do("click categoryButton", "wait 1", "click WEAPONS", "wait 1", "click PLAGUE/Buy", "wait 1");
-        HashSet<MapTile> land = Religions.GetReligionTiles(2);
-        MapTile centre = land.OrderBy(t => land.Max(o => (o.Position - t.Position).magnitude)).First();
-        play.Do("tap " + WorldTests.InView(play, t => t == centre).ID, "click Accept");
-        play.Until(() => Play.IsActive("victory"), 20);
+        // With one CPU, plagues on the middle of its land (a larger land takes more than one) take all its tiles: the player wins.
+        for (int strike = 0; strike < 4 && Religions.GetReligionTilesCount(2) > 0; strike++)
+        {
+            GameManager.Instance.Player.Controller.Religion.Gold += 100;
+            BuildingsTests.Buy(play.Do("wait 1"), "WEAPONS", "PLAGUE");
+            HashSet<MapTile> land = Religions.GetReligionTiles(2);
+            MapTile centre = land.OrderBy(t => land.Max(o => (o.Position - t.Position).magnitude)).First();
+            play.Do("tap " + WorldTests.InView(play, t => t == centre).ID, "click Accept");
+            play.Until(() => Play.IsActive("victory"), 10);
+        }
         Assert.Equal(0, Religions.GetReligionTilesCount(2));
         Assert.True(Play.IsActive("victory"));
     }
