@@ -176,6 +176,14 @@ public class Host
 			n + " " + Engine.SceneObjects.Where(go => go.name == n).Select(go => go.GetComponent<UILabel>().text).FirstOrDefault())));
 	}
 
+	/// <summary>Does the tile show the colour of a tile that can be chosen (MapVisual.SELECTABLE)?</summary>
+	static bool Lit(MapTile tile)
+	{
+		Color32[] colors = tile.Transform.GetComponent<MeshFilter>().mesh.colors32;
+		Color32 lit = MapColors.GetColorForVisual(MapVisual.SELECTABLE, 1f);
+		return colors.Length > 0 && colors[colors.Length - 1].Equals(lit);
+	}
+
 	/// <summary>
 	/// Would NGUI draw it: an object under the UI root is hidden by a widget or panel above it at alpha 0, a zero
 	/// scale, or a position off the screen (the root's height is manualHeight units, its width by the screen's shape).
@@ -196,7 +204,8 @@ public class Host
 
 	/// <summary>
 	/// Prints the tiles that a tap reaches, by owner (free land, water, each religion; yours is 1), a '*' after a
-	/// tile that carries a building; then the god tokens and coins in view, with the tile each stands over.
+	/// tile that carries a building, a '+' after one lit for a choice; then the god tokens and coins in view, with
+	/// the tile each stands over.
 	/// </summary>
 	public void Tiles()
 	{
@@ -206,7 +215,7 @@ public class Host
 		foreach (IGrouping<string, MapTile> owner in tiles.Where(t => Hidden(t.Transform.gameObject, out point) == null)
 			.GroupBy(t => t.IsWater() ? "water" : t.ReligionId == 0 ? "free land" : "religion " + t.ReligionId + (t.ReligionId == 1 ? " (yours)" : ""))
 			.OrderBy(g => g.Key))
-			output.WriteLine(owner.Key + ": " + string.Join(" ", owner.Select(t => t.ID + (t.Building != null ? "*" : ""))));
+			output.WriteLine(owner.Key + ": " + string.Join(" ", owner.Select(t => t.ID + (t.Building != null ? "*" : "") + (Lit(t) ? "+" : ""))));
 		foreach (GameObject go in Active.Where(o => (o.GetComponent<GodToken>() != null || o.GetComponent<Coin>() != null) && Hidden(o, out point) == null))
 			output.WriteLine(go.name + " over tile " + tiles.OrderBy(t => (t.Position - go.transform.position).magnitude).First().ID);
 	}

@@ -71,7 +71,8 @@ public static class MainLevel
         MapColors.VisualToColors[] _visualColors = new MapColors.VisualToColors[_visuals.Length];
         for (int i = 0; i < _visuals.Length; i++)
         {
-            _visualColors[i] = new MapColors.VisualToColors { visualType = _visuals[i], fromColor = new Color32(40, 40, 40, 255), toColor = _to[i] };
+            // A highlight (selected, selectable, disabled, expansion area) keeps one colour whatever the strength.
+            _visualColors[i] = new MapColors.VisualToColors { visualType = _visuals[i], fromColor = _visuals[i] >= MapVisual.SELECTED ? _to[i] : new Color32(40, 40, 40, 255), toColor = _to[i] };
         }
 
         Color32[] _religions = { new Color32(150, 150, 150, 255), new Color32(220, 40, 40, 255), new Color32(40, 90, 220, 255), new Color32(240, 200, 30, 255), new Color32(150, 50, 200, 255) };

@@ -90,11 +90,17 @@ public class Play
         return Output.ToString().Substring(start);
     }
 
-    /// <summary>The numbers that the tiles listing gives for one owner ("free land", "water", "religion 2"...), '*' dropped.</summary>
-    public int[] Tiles(string owner)
+    /// <summary>The tiles listing's entries ("42", "43*", "44+") of one owner ("free land", "religion 1 (yours)"...), or of every owner.</summary>
+    public string[] Tiles(string owner = null)
     {
-        string line = Print("tiles").Split('\n').FirstOrDefault(l => l.StartsWith(owner + ": "));
-        return line == null ? new int[0] : line.Substring(owner.Length + 2).Trim().Split(' ').Select(n => int.Parse(n.TrimEnd('*'))).ToArray();
+        return Print("tiles").Split('\n').Where(l => owner == null ? l.Contains(": ") : l.StartsWith(owner + ": "))
+            .SelectMany(l => l.Substring(l.IndexOf(": ") + 2).Trim().Split(' ')).ToArray();
+    }
+
+    /// <summary>A listing entry's tile number.</summary>
+    public static int Id(string entry)
+    {
+        return int.Parse(entry.TrimEnd('*', '+'));
     }
 
     /// <summary>A new game up to the choice of the start tile.</summary>

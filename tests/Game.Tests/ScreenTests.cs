@@ -24,12 +24,12 @@ public class ScreenTests
         Assert.DoesNotContain("aimInfo", screen);
 
         play.Do("click skipTut", "click tutYes", "wait 1", "click StartInfoClosed", "wait 1");
-        int[] free = play.Tiles("free land");
+        int[] free = play.Tiles("free land").Select(Play.Id).ToArray();
         Assert.NotEmpty(free);
         Assert.All(free, id => Assert.True(!Tile(id).IsWater() && Tile(id).ReligionId == 0));
-        Assert.All(play.Tiles("water"), id => Assert.True(Tile(id).IsWater()));
+        Assert.All(play.Tiles("water").Select(Play.Id), id => Assert.True(Tile(id).IsWater()));
         play.Do("tap " + free[0], "click Accept", "wait 1");
-        Assert.Equal(new[] { free[0] }, play.Tiles("religion 1 (yours)"));
+        Assert.Equal(new[] { free[0].ToString() }, play.Tiles("religion 1 (yours)"));
         screen = play.Print("show");
         Assert.Contains("/ShowReligions: view_0_chose", screen);
         Assert.Contains("/timeSlider: 0.", screen);

@@ -1,6 +1,7 @@
 // The tutorial as a player plays it (host commands): each state's steps done as its notes ask, to the end,
 // or skipped at any state; and the rule that a click the tutorial does not expect is swallowed.
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,45 +19,62 @@ public class TutorialTests
     static readonly string[] States = { nameof(GlobeManipulationState), nameof(TilePlacementState), nameof(GlobeViewsState), nameof(NaturalExpansionsState),
         nameof(BuildingsShowcaseState), nameof(BuildingExpansionsState), nameof(TreeViewState), nameof(GeneralInformationsState) };
 
-    /// <summary>What each state's notes ask for, in the states' order.</summary>
+    /// <summary>The README's tutorial lines, state by state, each followed by wait 1; tiles are taken from the tiles listing as its notes say.</summary>
     static readonly Action<Play>[] Steps =
     {
-        p => p.Do("click okButton", "drag 200 100", "drag 200 100", "wait 1", "pinch 60", "wait 1", "pinch -120", "wait 1"),
-        p => p.Do("click okButton", "tap " + WorldTests.InView(p, t => !t.IsWater() && t.ReligionId == 0).ID, "click yesButton", "wait 1"),
-        p => p.Do("click okButton", "click ShowPopulation", "click ShowWealth", "click endOk", "wait 1"),
-        p => p.Do("click okButton", "wait 1"),
-        p => p.Do("click religionsOk", "click okButton", "click categoryButton", "wait 1", "click EXPANSIONS", "wait 1", "click expansionOk", "wait 1"),
+        p => Type(p, "click okButton", "drag 200 100", "drag 200 100", "pinch 60", "pinch -120"),
+        p => { Type(p, "click okButton"); Type(p, "tap " + Pick(p, "free land"), "click yesButton"); },
+        p => Type(p, "click okButton", "click ShowPopulation", "click ShowWealth", "click endOk"),
+        p => Type(p, "click okButton"),
+        p => Type(p, "click religionsOk", "click okButton", "click categoryButton", "click EXPANSIONS", "click expansionOk"),
         BuildingExpansions,
         TreeView,
-        p => p.Do("click statisticsOk", "click saveOK", "slide timeSlider 0.5", "click endNoteOk", "wait 1"),
+        p => Type(p, "click statisticsOk", "click saveOK", "slide timeSlider 0.5", "click endNoteOk"),
     };
 
-    /// <summary>A pilgrim road from an own tile to a neighbour, then a temple, its upgrades and the weapons.</summary>
-    static void BuildingExpansions(Play play)
+    static void Type(Play play, params string[] lines)
     {
-        Until(play, () => Gold >= 60);
-        play.Do("click PILGRIM ROAD/Buy", "wait 1");
-        MapTile start = WorldTests.InView(play, t => t.ReligionId == 1);
-        play.Do("tap " + start.ID, "tap " + WorldTests.InView(play, t => t.IsNeighbourOf(start) && !t.IsWater()).ID);
-        Until(play, () => Play.IsActive("finalOkButton"));
-        play.Do("click finalOkButton", "click categoryButton", "wait 1", "click BUILDINGS", "wait 1", "click buildingsOk", "click TEMPLE/Buy", "wait 1");
-        Until(play, () => Gold >= 40);
-        MapTile temple = WorldTests.InView(play, t => t.ReligionId == 1 && !t.ContainsBuilding());
-        play.Do("tap " + temple.ID);
-        Until(play, () => temple.Building != null);
-        play.Do("tap " + temple.ID, "wait 1", "click propertiesOk", "wait 1", "click categoryButton", "wait 1", "click WEAPONS", "wait 1", "click weaponsOk", "click finalRadialOk", "wait 1");
+        foreach (string line in lines) play.Do(line, "wait 1");
     }
 
-    /// <summary>A god token collected, then the tree opened, Faith bought, Scripture looked at and the tree closed.</summary>
+    /// <summary>A tile of the tiles listing: of an owner, or lit (marked +) where the owner is null, without a building where asked.</summary>
+    static int Pick(Play play, string owner, bool free = false)
+    {
+        return Play.Id(play.Tiles(owner).First(e => (owner != null || e.EndsWith("+")) && !(free && e.Contains("*"))));
+    }
+
+    static int HudNumber(string label) { return int.Parse(Play.Text(label)); }
+
+    /// <summary>A pilgrim road from an own tile to a lit one, then a temple, its upgrades and the weapons.</summary>
+    static void BuildingExpansions(Play play)
+    {
+        Until(play, () => HudNumber("goldLabel") >= 60);
+        Type(play, "click PILGRIM ROAD/Buy");
+        Type(play, "tap " + Pick(play, "religion 1 (yours)"));
+        Type(play, "tap " + Pick(play, null));
+        Until(play, () => Play.IsActive("finalOkButton"));
+        Type(play, "click finalOkButton", "click categoryButton", "click BUILDINGS", "click buildingsOk", "click TEMPLE/Buy");
+        Until(play, () => HudNumber("goldLabel") >= 40);
+        int temple = Pick(play, "religion 1 (yours)", true);
+        Type(play, "tap " + temple);
+        Until(play, () => play.Tiles("religion 1 (yours)").Contains(temple + "*"));
+        Type(play, "tap " + temple, "click propertiesOk", "click categoryButton", "click WEAPONS", "click weaponsOk", "click finalRadialOk");
+    }
+
+    /// <summary>A god token found by turning the globe and collected, then the tree opened, Faith bought, Scripture looked at and the tree closed.</summary>
     static void TreeView(Play play)
     {
-        play.Do("click godTokensOk", "wait 1");
-        Vector3 token = Host.Find("GodToken(Clone)").transform.position;
-        WorldTests.InView(play, t => Vector3.Angle(t.Position, token) < 3);
-        play.Do("tap GodToken(Clone)");
-        Until(play, () => GameManager.Instance.ReligionsManager.GetReligionTokens(1) > 0);
-        play.Do("wait 1", "click ToggleTreeView", "click treeViewGeneralNoteOk", "click expandingNoteOk", "click BuyCurrent", "click viewOtherNoteOk",
-            "click Scripture", "click selectedNoteOk", "click previewNoteOk", "click lastNoteOk", "wait 1", "click ToggleTreeView", "wait 1");
+        Type(play, "click godTokensOk");
+        // A token lasts a while and a new one comes every 8 s: turn the globe until one shows, and take it.
+        for (int i = 0; i < 10 && HudNumber("godTokensLabel") == 0; i++)
+        {
+            for (int turn = 0; turn < 24 && !play.Print("tiles").Contains("GodToken(Clone)"); turn++) Type(play, "drag 60 0");
+            Type(play, "tap GodToken(Clone)");
+            play.Until(() => HudNumber("godTokensLabel") > 0, 3);
+        }
+        Assert.Equal(1, HudNumber("godTokensLabel"));
+        Type(play, "click ToggleTreeView", "click treeViewGeneralNoteOk", "click expandingNoteOk", "click BuyCurrent", "click viewOtherNoteOk",
+            "click Scripture", "click selectedNoteOk", "click previewNoteOk", "click lastNoteOk", "click ToggleTreeView");
     }
 
     static void GameGoesOn(Play play)
@@ -64,7 +82,8 @@ public class TutorialTests
         Assert.False(GameManager.Instance.IsTutorial);
         Assert.False(Play.IsActive("Tutorial"));
         Assert.Equal(1, PlayerPrefs.GetInt("TutorialPlayed", 0));
-        if (!Map.HasBegun) play.Do("click StartInfoClosed", "tap " + WorldTests.InView(play, t => !t.IsWater() && t.ReligionId == 0).ID, "click Accept", "wait 1");
+        Assert.DoesNotContain("Exception", play.Output.ToString());
+        if (!Map.HasBegun) play.Do("click StartInfoClosed", "wait 1", "tap " + Pick(play, "free land"), "click Accept", "wait 1");
         Assert.True(Play.IsActive("Save") && Play.IsActive("ShowStatistics") && Play.IsActive("ToggleTreeView") && Play.IsActive("categoryButton"));
         int day = Map.DayNo;
         play.Do("wait 5");
