@@ -188,7 +188,7 @@ public class Host
 	/// Would NGUI draw it: an object under the UI root is hidden by a widget or panel above it at alpha 0, a zero
 	/// scale, or a position off the screen (the root's height is manualHeight units, its width by the screen's shape).
 	/// </summary>
-	public static bool OnScreen(GameObject go)
+	static bool OnScreen(GameObject go)
 	{
 		UIRoot root = NGUITools.FindInParents<UIRoot>(go);
 		if (root == null) return true;

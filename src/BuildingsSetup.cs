@@ -40,7 +40,8 @@ public static class BuildingsSetup
 
         TweenPosition _tween = SceneSetup.Field<TweenPosition>(_manager, "categoriesTween");
         _tween.enabled = false;
-        _tween.transform.localPosition = new Vector3(0f, 50f, 0f); // closed: Initialize's Hide hides the button at once, for the menu
+        // At its closed place, so that Initialize's Hide hides the button at once on the menu.
+        _tween.transform.localPosition = new Vector3(0f, 50f, 0f);
         _tween.onFinished.Add(new EventDelegate(_manager, "TweenFinished"));
         SceneSetup.Field(_manager, "categoriesTable", _tween.transform);
         UIWidget _button = SceneSetup.Field<UIWidget>(_manager, "categoryButton");
