@@ -29,11 +29,12 @@ public class Host
 		if (!Engine.QuitRequested) Application.Quit();
 	}
 
-	/// <summary>Runs one command line; an unknown or failed command is reported, not thrown.</summary>
+	/// <summary>Runs one command line (what follows a # is a comment); an unknown or failed command is reported, not thrown.</summary>
 	public void Execute(string line)
 	{
+		if (line.Contains('#')) line = line.Substring(0, line.IndexOf('#'));
 		string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-		if (words.Length == 0 || words[0].StartsWith("#")) return;
+		if (words.Length == 0) return;
 		output.WriteLine("> " + line.Trim());
 		try
 		{
