@@ -8,7 +8,6 @@ using Xunit;
 public class TutorialTests
 {
     static WorldMap Map { get { return GameManager.Instance.Map; } }
-    static int Gold { get { return GameManager.Instance.ReligionsManager.GetReligionGold(1); } }
 
     static void Until(Play play, Func<bool> condition)
     {
