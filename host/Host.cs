@@ -121,7 +121,7 @@ public class Host
 		Touch();
 	}
 
-	/// <summary>Why a tap can't reach the object (off screen, or another tile or object in front of it); null when it can.</summary>
+	/// <summary>Why a tap can't reach the object (off screen, another tile or object in front of it, or a coin or token on a tile's line); null when it can.</summary>
 	public static string Hidden(GameObject go, out Vector3 point)
 	{
 		point = Camera.main.WorldToScreenPoint(go.transform.position);
@@ -129,6 +129,9 @@ public class Host
 		RaycastHit hit;
 		if (Physics.Raycast(Camera.main.ScreenPointToRay(point), out hit, float.MaxValue, 1 << go.layer | LayersMasks.MAP) && hit.collider.gameObject != go)
 			return " is not in view: " + hit.collider.name + " is in front of it";
+		// A held touch picks a coin or god token on its line (InputSelection.HoldHandler), and the tile is not tapped.
+		if (go.layer == LayersDefined.MAP && Physics.Raycast(Camera.main.ScreenPointToRay(point), out hit, 1000f, LayersMasks.INTERACTIVES))
+			return " is not in view: " + hit.collider.name + " is on its line";
 		return null;
 	}
 
@@ -178,7 +181,7 @@ public class Host
 	}
 
 	/// <summary>Does the tile show the colour of a tile that can be chosen (MapVisual.SELECTABLE)?</summary>
-	static bool Lit(MapTile tile)
+	public static bool Lit(MapTile tile)
 	{
 		Color32[] colors = tile.Transform.GetComponent<MeshFilter>().mesh.colors32;
 		Color32 lit = MapColors.GetColorForVisual(MapVisual.SELECTABLE, 1f);
