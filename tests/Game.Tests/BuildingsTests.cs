@@ -34,6 +34,8 @@ public class BuildingsTests
     /// <summary>A Temple bought from the menu and built on a free tile of the player's.</summary>
     static MapTile Temple(Play play)
     {
+        // A new player's one tile may carry the radial: its expansion brings the next.
+        play.Until(() => Map.HasReligionFreePlacementTiles(1, 1));
         MapTile tile = Free(Buy(play, "BUILDINGS", "TEMPLE"));
         play.Do("tap " + tile.ID, "click Accept");
         play.Until(() => tile.Building != null && !tile.Building.isBeingBuild);
