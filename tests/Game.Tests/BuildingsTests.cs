@@ -34,8 +34,9 @@ public class BuildingsTests
     /// <summary>A Temple bought from the menu and built on a free tile of the player's.</summary>
     static MapTile Temple(Play play)
     {
-        // A new player's one tile may carry the radial: its expansion brings the next.
-        play.Until(() => Map.HasReligionFreePlacementTiles(1, 1));
+        // A free tile of the player's that a tap reaches: a new player's one tile may carry the radial, whose
+        // expansion brings the next, and a god token may stand over that one for a while.
+        play.Until(() => Map.MapTiles.Any(t => t.ReligionId == 1 && t.IsTilePossibleToPlace(1) && WorldTests.Tappable(t)));
         MapTile tile = Free(Buy(play, "BUILDINGS", "TEMPLE"));
         play.Do("tap " + tile.ID, "click Accept");
         play.Until(() => tile.Building != null && !tile.Building.isBeingBuild);

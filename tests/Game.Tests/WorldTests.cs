@@ -37,7 +37,7 @@ public class WorldTests
 
     static double Turn(double from, double to) { return ((to - from) % 360 + 540) % 360 - 180; }
 
-    static bool Tappable(MapTile tile)
+    internal static bool Tappable(MapTile tile)
     {
         Vector3 point;
         return Host.Hidden(tile.Transform.gameObject, out point) == null;
