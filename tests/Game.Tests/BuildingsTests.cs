@@ -46,7 +46,8 @@ public class BuildingsTests
     [Fact]
     public void ARadialExpansionThenATempleAreBuiltAndPaidFor()
     {
-        Play play = WorldTests.StartWorld().Do("wait 2", "click categoryButton", "wait 1", "click BUILDINGS", "wait 1");
+        // Away from the CPU religions: a CPU near the start may take the player's new tiles while the temple is chosen.
+        Play play = WorldTests.StartWorld(null, AITests.FarFromCpus).Do("wait 2", "click categoryButton", "wait 1", "click BUILDINGS", "wait 1");
         Assert.Equal("Build the expansion first", Play.Find<UILabel>("GUIPopup/mainTween/textLabel").text);
         play.Do("click OK", "wait 1");
 
