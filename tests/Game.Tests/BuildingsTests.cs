@@ -34,10 +34,13 @@ public class BuildingsTests
     /// <summary>A Temple bought from the menu and built on a free tile of the player's.</summary>
     static MapTile Temple(Play play)
     {
-        // A free tile of the player's that a tap reaches: a new player's one tile may carry the radial, whose
-        // expansion brings the next, and a god token may stand over that one for a while.
-        play.Until(() => Map.MapTiles.Any(t => t.ReligionId == 1 && t.IsTilePossibleToPlace(1) && WorldTests.Tappable(t)));
-        MapTile tile = Free(Buy(play, "BUILDINGS", "TEMPLE"));
+        // A free tile of the player's that a tap reaches, lit when the placement begins: a new player's one tile may
+        // carry the radial, whose expansion brings the next, and a god token may come over the one free tile while the
+        // menu is open (it stays while the placement pauses the game): the player cancels and buys again once it has gone.
+        Func<MapTile, bool> free = t => t.ReligionId == 1 && t.IsTilePossibleToPlace(1) && WorldTests.Tappable(t);
+        for (int i = 0; i < 3 && !Map.MapTiles.Any(t => free(t) && Host.Lit(t)); i++)
+            Buy(play.Do(i > 0 ? "click CancelOperation" : "wait 1").Until(() => Map.MapTiles.Any(free)), "BUILDINGS", "TEMPLE");
+        MapTile tile = Free(play);
         play.Do("tap " + tile.ID, "click Accept");
         play.Until(() => tile.Building != null && !tile.Building.isBeingBuild);
         return tile;
