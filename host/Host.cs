@@ -127,10 +127,11 @@ public class Host
 		point = Camera.main.WorldToScreenPoint(go.transform.position);
 		if (point.z <= 0 || point.x < 0 || point.y < 0 || point.x > Screen.width || point.y > Screen.height) return " is not in view";
 		RaycastHit hit;
-		if (Physics.Raycast(Camera.main.ScreenPointToRay(point), out hit, float.MaxValue, 1 << go.layer | LayersMasks.MAP) && hit.collider.gameObject != go)
+		Ray ray = Camera.main.ScreenPointToRay(point);
+		if (Physics.Raycast(ray, out hit, float.MaxValue, 1 << go.layer | LayersMasks.MAP) && hit.collider.gameObject != go)
 			return " is not in view: " + hit.collider.name + " is in front of it";
 		// A held touch picks a coin or god token on its line (InputSelection.HoldHandler), and the tile is not tapped.
-		if (go.layer == LayersDefined.MAP && Physics.Raycast(Camera.main.ScreenPointToRay(point), out hit, 1000f, LayersMasks.INTERACTIVES))
+		if (go.layer == LayersDefined.MAP && Physics.Raycast(ray, out hit, 1000f, LayersMasks.INTERACTIVES))
 			return " is not in view: " + hit.collider.name + " is on its line";
 		return null;
 	}
