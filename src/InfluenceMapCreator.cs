@@ -213,7 +213,7 @@ public class InfluenceMapCreator
 		}
 		else
 		{
-			weakening = _currentValue + (_currentValue * _weakeningRatio);
+			weakening = _currentValue - (_currentValue * _weakeningRatio);
 		}
 
 		if (weakening * _currentValue < 0)
@@ -257,7 +257,7 @@ public class InfluenceMapCreator
 					}
 
 				}
-				SpreadInfluence(ref visited, neighbours[i], _currentValue, _weakeningRatio, _depth - 1, _getInfluencedBoarders);
+				SpreadInfluence(ref visited, neighbours[i], weakening, _weakeningRatio, _depth - 1, _getInfluencedBoarders);
 			}
 			else
 			{

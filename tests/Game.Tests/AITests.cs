@@ -98,6 +98,22 @@ public class AITests
     }
 
     [Fact]
+    public void InfluenceOfEitherSignWeakensWithEachTileItSpreads()
+    {
+        new Play().NewGame();
+        MapTile tile = WorldTests.Map.MapTiles.First(t => t.GetNeighbours().All(n => n.Population.population > 0 && n.GetNeighbours().All(m => m.Population.population > 0)));
+        foreach (float value in new[] { 4f, -4f })
+        {
+            InfluenceMapCreator creator = new InfluenceMapCreator();
+            HashSet<MapTile> visited = new HashSet<MapTile> { tile };
+            creator.SpreadInfluence(ref visited, tile, value, 0.5f, 2, false);
+            // Half the value on the tiles next to it, a quarter on the tiles one further.
+            float[] influence = creator.GetBuildedMap().InfluenceValues;
+            Assert.Equal(new[] { value / 4, value / 2 }, visited.Where(t => t != tile).Select(t => influence[t.ID]).Distinct().OrderBy(Math.Abs));
+        }
+    }
+
+    [Fact]
     public void TilesAndBuildingsThatCompareEqualSortWithoutFault()
     {
         new Play().NewGame();
