@@ -170,7 +170,7 @@ public class InfluenceMapCreator
 				{
 					return -1;
 				}
-				return 1;
+				return 0;
 			});
 
 			yield return null;
