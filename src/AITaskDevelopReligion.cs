@@ -23,7 +23,7 @@ public class AITaskDevelopReligion : AITask {
 			if(buildingModel!= null&&buildingModel.GetCost(0)<=controller.Religion.Gold){
 				Debug.Log ("CHOOSEN!!!!  "+ buildingModel.Name);
 
-				Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, tile),GameManager.Instance.Player.CurrentTurn);
+				Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, tile),controller.Player.CurrentTurn);
 				return true;
 			} 
 		}

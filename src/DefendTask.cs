@@ -53,7 +53,7 @@ public class DefendTask: AITask{
 				Debug.Log ("Defending boundaries");
                 // The tile is the last entry of the list from SortByPopulationDescending. Indexing
                 // it with findings.Count relies on that list being as long as the set.
-                Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, TilesHelper.SortByPopulationDescending(findings)[findings.Count-1]),GameManager.Instance.Player.CurrentTurn);
+                Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, TilesHelper.SortByPopulationDescending(findings)[findings.Count-1]),controller.Player.CurrentTurn);
             }
         }
 		return true;
