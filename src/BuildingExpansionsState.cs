@@ -306,7 +306,7 @@ public class BuildingExpansionsState : ABaseTutorialState
         }
         else if (state == 9)
         {
-            if (_tile != startTile)
+            if (_tile != startTile || startTile.Building == null)
                 return true;
 
             state++;

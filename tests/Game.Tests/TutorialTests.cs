@@ -55,7 +55,10 @@ public class TutorialTests
         Type(play, "click finalOkButton", "click categoryButton", "click BUILDINGS", "click buildingsOk", "click TEMPLE/Buy");
         Until(play, () => HudNumber("goldLabel") >= 40);
         int temple = Pick(play, "religion 1 (yours)", true);
-        Type(play, "tap " + temple);
+        // A long day: the second tap comes before the temple stands, and is ignored.
+        GameManager.Instance.ChangeTimeInterval(60f);
+        Type(play, "tap " + temple, "tap " + temple);
+        GameManager.Instance.ChangeTimeInterval(1f);
         Until(play, () => play.Tiles("religion 1 (yours)").Contains(temple + "*"));
         Type(play, "tap " + temple, "click propertiesOk", "click categoryButton", "click WEAPONS", "click weaponsOk", "click finalRadialOk");
     }
