@@ -3,8 +3,8 @@
  * blocks zoom and shows the aim info. The OK click subscribes to rotation events. Once enough
  * total rotation has built up, the rotation handler unsubscribes itself, unblocks zoom and
  * subscribes to zoom events. The zoom handler waits for a zoom in past a threshold and then a
- * return to a running total of zero, and then moves to nextState. End removes both handlers and
- * unblocks zoom whatever step the player reached.
+ * return to a running total of zero or more, and then moves to nextState. End removes both
+ * handlers and unblocks zoom whatever step the player reached.
  */
 using UnityEngine;
 
@@ -87,7 +87,7 @@ public class GlobeManipulationState : ABaseTutorialState
                 zoomingIn = false;
             }
         }
-        else if (zoomValue == 0f)
+        else if (zoomValue >= 0f)
         {
             NGUITools.PlayTweens(zoomOutNote, false, 9);
             globeCam.OnCameraZoomed -= HandleOnCameraZoomed;

@@ -119,6 +119,14 @@ public class TutorialTests
     }
 
     [Fact]
+    public void AGlobeZoomedInOnTheMenuStillPassesTheZoomSteps()
+    {
+        Play play = new Play(tutorialPlayed: false).Do("pinch 10", "click PlayTutorial", "wait 2");
+        Steps[0](play);
+        Assert.True(Play.IsActive(nameof(TilePlacementState)));
+    }
+
+    [Fact]
     public void AClickTheTutorialDoesNotExpectIsSwallowed()
     {
         Play play = new Play(tutorialPlayed: false).Do("click PlayTutorial", "wait 2", "click ShowTerrain");
