@@ -195,9 +195,10 @@ public class TreeViewState : ABaseTutorialState
     {
         StopAllCoroutines();
         StopAnimations();
-        // Below state 10 the tree was left before its closing step, so End unblocks dragging and
-        // calls ToggleTreeView. At 10 or above it does neither.
-        if (state < 10)
+        // From state 2 to 10 the tree is open and its dragging blocked, so End unblocks dragging and
+        // calls ToggleTreeView to close it. Before 2 the tree was not opened, and at 11 the closing
+        // click has already done both.
+        if (state >= 2 && state <= 10)
         {
             TreeViewController.Instance.UnblockDrag();
             TreeViewController.Instance.ToggleTreeView();

@@ -16,7 +16,7 @@ public class TutorialTests
     }
 
     static readonly string[] States = { nameof(GlobeManipulationState), nameof(TilePlacementState), nameof(GlobeViewsState), nameof(NaturalExpansionsState),
-        nameof(BuildingsShowcaseState), nameof(BuildingExpansionsState), nameof(TreeViewState), nameof(GeneralInformationsState) };
+        nameof(BuildingsShowcaseState), nameof(BuildingExpansionsState), nameof(TreeViewState), nameof(TreeViewState), nameof(GeneralInformationsState) };
 
     /// <summary>The README's tutorial lines, state by state, each followed by wait 1; tiles are taken from the tiles listing as its notes say.</summary>
     static readonly Action<Play>[] Steps =
@@ -28,6 +28,7 @@ public class TutorialTests
         p => Type(p, "click religionsOk", "click okButton", "click categoryButton", "click EXPANSIONS", "click expansionOk"),
         BuildingExpansions,
         TreeView,
+        p => Type(p, "click ToggleTreeView"),
         p => Type(p, "click statisticsOk", "click saveOK", "slide timeSlider 0.5", "click endNoteOk"),
     };
 
@@ -63,7 +64,7 @@ public class TutorialTests
         Type(play, "tap " + temple, "click propertiesOk", "click categoryButton", "click WEAPONS", "click weaponsOk", "click finalRadialOk");
     }
 
-    /// <summary>A god token found by turning the globe and collected, then the tree opened, Faith bought, Scripture looked at and the tree closed.</summary>
+    /// <summary>A god token found by turning the globe and collected, then the tree opened, Faith bought and Scripture looked at, up to the note that asks to close it.</summary>
     static void TreeView(Play play)
     {
         Type(play, "click godTokensOk");
@@ -76,7 +77,7 @@ public class TutorialTests
         }
         Assert.Equal(1, HudNumber("godTokensLabel"));
         Type(play, "click ToggleTreeView", "click treeViewGeneralNoteOk", "click expandingNoteOk", "click BuyCurrent", "click viewOtherNoteOk",
-            "click Scripture", "click selectedNoteOk", "click previewNoteOk", "click lastNoteOk", "click ToggleTreeView");
+            "click Scripture", "click selectedNoteOk", "click previewNoteOk", "click lastNoteOk");
     }
 
     static void GameGoesOn(Play play)
@@ -107,7 +108,7 @@ public class TutorialTests
     }
 
     [Theory]
-    [InlineData(0)] [InlineData(2)]
+    [InlineData(0)] [InlineData(2)] [InlineData(6)] [InlineData(7)]
     public void NewGameStartsTheTutorialThatSkipEndsAtAnyState(int state)
     {
         Play play = new Play(tutorialPlayed: false).Do("click StartGame", "wait 2");
