@@ -31,6 +31,7 @@ public class GUIPopup : MonoBehaviour {
         instance.SetButtonsFromType(_type);
         instance.blockCollider.enabled = true;
         instance.mainTween.gameObject.SetActive(true);
+        NGUITools.ResetTweenPositions(instance.mainTween, false, 9);
         NGUITools.PlayTweens(instance.mainTween, false, 10);
     }
 
@@ -41,27 +42,30 @@ public class GUIPopup : MonoBehaviour {
     }
 
     public void OkSelected() {
-        if (instance.resultHandler != null) {
-            instance.resultHandler(GUIPopupResult.OK);
-        }
-
+        Action<GUIPopupResult> _handler = instance.resultHandler;
         Hide();
+
+        if (_handler != null) {
+            _handler(GUIPopupResult.OK);
+        }
     }
 
     public void YesSelected() {
-        if (instance.resultHandler != null) {
-            instance.resultHandler(GUIPopupResult.YES);
-        }
-
+        Action<GUIPopupResult> _handler = instance.resultHandler;
         Hide();
+
+        if (_handler != null) {
+            _handler(GUIPopupResult.YES);
+        }
     }
 
     public void NoSelected() {
-        if (instance.resultHandler != null) {
-            instance.resultHandler(GUIPopupResult.NO);
-        }
-
+        Action<GUIPopupResult> _handler = instance.resultHandler;
         Hide();
+
+        if (_handler != null) {
+            _handler(GUIPopupResult.NO);
+        }
     }
 
     private void SetButtonsFromType(GUIPopupType _type) {

@@ -74,8 +74,14 @@ public class WorldTests
 
         play.Do("tap " + InView(play, t => t.IsWater()).ID, "wait 1");
         Assert.Equal("Religion can't be placed on water", Play.Text("GUIPopup/mainTween/textLabel"));
-        play.Do("click OK", "wait 1", "tap " + InView(play, t => t.ReligionId > 1).ID, "wait 1");
+        // A tap while the popup slides away shows the next one.
+        play.Do("click OK", "tap " + InView(play, t => t.ReligionId > 1).ID, "wait 1");
         Assert.Equal("This tile is already taken by another religion", Play.Text("GUIPopup/mainTween/textLabel"));
+        // A popup that the last one's answer opens stays.
+        play.Do("click OK", "wait 1");
+        GUIPopup.Show("Go on?", GUIPopupType.YES_NO, _result => GUIPopup.Show("Gone on.", GUIPopupType.OK));
+        play.Do("wait 1", "click Yes", "wait 1");
+        Assert.Equal("Gone on.", Play.Text("GUIPopup/mainTween/textLabel"));
         play.Do("click OK", "wait 1");
         Assert.False(Map.HasBegun);
 
