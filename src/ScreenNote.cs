@@ -15,11 +15,10 @@ public class ScreenNote : MonoBehaviour
         instance.label.text = _message;
         instance.label.UpdateNGUIText();
 
-        if (instance.widget.alpha == 0f)
-        {
-            instance.widget.gameObject.SetActive(true);
-            instance.StartCoroutine( instance.ChangeAlpha(1f) );
-        }
+        // Also stops a fade-out that Hide started, whatever alpha it has reached.
+        instance.StopAllCoroutines();
+        instance.widget.gameObject.SetActive(true);
+        instance.StartCoroutine( instance.ChangeAlpha(1f) );
     }
 
     public static void Hide()

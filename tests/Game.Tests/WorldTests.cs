@@ -92,6 +92,12 @@ public class WorldTests
         Assert.Equal(1, land.ReligionId);
         Assert.True(Map.HasBegun);
         Assert.True(Logged("Everything begins"));
+        // A note shown again while it fades out stays.
+        ScreenNote.Show("Confirm your starting position.");
+        play.Do("wait 1");
+        ScreenNote.Hide();
+        ScreenNote.Show("Select your starting position.");
+        Assert.Contains("ScreenNote/widget/label: Select your starting position.", play.Do("wait 1").Print("show"));
     }
 
     [Fact]
