@@ -87,7 +87,6 @@ public class WebServiceRequestsManager {
 			if(response.errorCode == WebServiceErrorCode.ERROR_CONNECTION) {
 				Debug.Log("Connection failed");
 				connected = false;
-				return;
 			}
 		}
 		_action.NotifyResult(response);

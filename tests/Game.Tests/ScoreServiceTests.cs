@@ -92,7 +92,7 @@ public class ScoreServiceTests
     }
 
     [Fact]
-    public void AnEmptyAnswerFailsOnlyItsRequestAConnectionErrorStopsTheService()
+    public void AnEmptyAnswerOrAConnectionErrorFailsOnlyItsRequest()
     {
         Play play = new Play();
         WebServiceRequestsManager manager = new WebServiceRequestsManager();
@@ -108,13 +108,13 @@ public class ScoreServiceTests
         try
         {
             manager.AddRequest(new EmptyAction(r => refused = r));
-            RunUntil(play, () => false, 2);
+            RunUntil(play, () => refused != null);
         }
         finally { Play.Server.Start(Play.Server.Port); }
         manager.AddRequest(new RegisterWebServiceAction(r => after = r, "ANDROID"));
-        RunUntil(play, () => after != null, 3);
-        Assert.Null(refused);
-        Assert.Null(after);
+        RunUntil(play, () => after != null);
+        Assert.Equal(WebServiceErrorCode.ERROR_CONNECTION, refused.errorCode);
+        Assert.True(after.Success);
     }
 
     [Fact]
