@@ -58,7 +58,7 @@ public class AspectRatioAnchorModifier : MonoBehaviour {
 	private AspectRatio GetEnumFromRatio(float _ratio) {
 		if(Mathf.Abs(_ratio - 1.33f) < 0.1f) {
 			return AspectRatio._4x3;
-		}else if(Mathf.Abs(_ratio - 1.6f) < 0.05f) {
+		}else if(Mathf.Abs(_ratio - 1.78f) < 0.05f) {
 			return AspectRatio._16x9;
 		}
 		return AspectRatio._16x10;

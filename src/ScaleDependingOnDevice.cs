@@ -56,7 +56,7 @@ public class ScaleDependingOnDevice : MonoBehaviour
         {
             return AspectRatio._4x3;
         }
-        else if (Mathf.Abs(_ratio - (1.6f)) < 0.05f)
+        else if (Mathf.Abs(_ratio - (1.78f)) < 0.05f)
         {
             return AspectRatio._16x9;
         }
