@@ -178,7 +178,7 @@ public class TreeViewObject : MonoBehaviour {
                 }
             }
         }
-        else
+        else if (depth > 0)
         {
             for (int i = 0; i < arrows.Count; i++) {
                 arrows [i].gameObject.SetActive (true);
@@ -258,7 +258,8 @@ public class TreeViewObject : MonoBehaviour {
                 break;
         }
         sprite.SetDimensions(130, 130);
-        button.defaultColor = sprite.color;
+        if (_item.Status != TreeDataItem.ItemStatus.BLOCKED)
+            button.defaultColor = sprite.color;
     }
 
     #region callbacks
