@@ -134,7 +134,8 @@ public class GlobeCamera : ACamera
 	{
 		deltaPosition = lastPosition - _position;
 		lastPosition = _position;
-		deltaPosition /= Screen.dpi * 0.01f;
+		if (Screen.dpi != 0)
+			deltaPosition /= Screen.dpi * 0.01f;
 	}
 
 	private void ReleaseHandler(Vector3 _position)

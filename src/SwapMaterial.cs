@@ -31,6 +31,7 @@ public class SwapMaterial : MonoBehaviour
 		_defaultMatList = new Hashtable();
 		
 		//Create new replacement lists for each base material
+		_replaceMatList = new Hashtable[ _replaceBaseMaterial.Length ];
 		for ( int i = 0; i < _replaceMatList.Length; i++ )
 			_replaceMatList[i] = new Hashtable();
 
