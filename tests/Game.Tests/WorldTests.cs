@@ -74,8 +74,14 @@ public class WorldTests
 
         play.Do("tap " + InView(play, t => t.IsWater()).ID, "wait 1");
         Assert.Equal("Religion can't be placed on water", Play.Text("GUIPopup/mainTween/textLabel"));
-        play.Do("click OK", "wait 1", "tap " + InView(play, t => t.ReligionId > 1).ID, "wait 1");
+        // A tap while the popup slides away shows the next one.
+        play.Do("click OK", "tap " + InView(play, t => t.ReligionId > 1).ID, "wait 1");
         Assert.Equal("This tile is already taken by another religion", Play.Text("GUIPopup/mainTween/textLabel"));
+        // A popup that the last one's answer opens stays.
+        play.Do("click OK", "wait 1");
+        GUIPopup.Show("Go on?", GUIPopupType.YES_NO, _result => GUIPopup.Show("Gone on.", GUIPopupType.OK));
+        play.Do("wait 1", "click Yes", "wait 1");
+        Assert.Equal("Gone on.", Play.Text("GUIPopup/mainTween/textLabel"));
         play.Do("click OK", "wait 1");
         Assert.False(Map.HasBegun);
 
@@ -86,6 +92,12 @@ public class WorldTests
         Assert.Equal(1, land.ReligionId);
         Assert.True(Map.HasBegun);
         Assert.True(Logged("Everything begins"));
+        // A note shown again while it fades out stays.
+        ScreenNote.Show("Confirm your starting position.");
+        play.Do("wait 1");
+        ScreenNote.Hide();
+        ScreenNote.Show("Select your starting position.");
+        Assert.Contains("ScreenNote/widget/label: Select your starting position.", play.Do("wait 1").Print("show"));
     }
 
     [Fact]
