@@ -51,9 +51,15 @@ public class BuildingInfoPopup : MonoBehaviour
             return;
         }
 
-        instance.currentHandler.Invoke();
+        Action handler = instance.currentHandler;
+        instance.currentHandler = null;
+        handler.Invoke();
 
-        Hide();
+        // A handler that opened the next popup has set its own handler: that popup stays.
+        if (instance.currentHandler == null)
+        {
+            Hide();
+        }
     }
 
     #endregion Actions

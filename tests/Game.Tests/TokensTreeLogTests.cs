@@ -197,5 +197,13 @@ public class TokensTreeLogTests
             play.Do("click Close", "wait 1");
             Assert.False(Play.IsActive("infoLabel"));
         }
+
+        // A close handler that opens the next text: that one stays until its own Close.
+        BuildingInfoPopup.ShowInfo("first", () => BuildingInfoPopup.ShowInfo("next", () => { }));
+        play.Do("wait 1", "click Close", "wait 1");
+        Assert.True(Play.IsActive("infoLabel"));
+        Assert.Equal("next", Play.Text("infoLabel"));
+        play.Do("click Close", "wait 1");
+        Assert.False(Play.IsActive("infoLabel"));
     }
 }
