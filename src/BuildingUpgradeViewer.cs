@@ -161,7 +161,7 @@ public class BuildingUpgradeViewer : MonoBehaviour {
 				} else {
 					itemsGenerated[i].SetNotEnoughCash(currentTile.ReligionId == 1 ? true : false);
 				}
-			} else if(itemsGenerated[i].Level == 0) {
+			} else if(i == 0) {
 				itemsGenerated[i].SetLocked(currentModel.isBeingBuild || justUpgraded ? true : false, currentTile.ReligionId == 1 ? true : false);
 			} else {
 				itemsGenerated[i].SetLocked(false, currentTile.ReligionId == 1 ? true : false);

@@ -96,12 +96,18 @@ public class BuildingsTests
         Assert.Equal(0, tile.BuildingLevel);
 
         int gold = Religions.GetReligionGold(1);
-        play.Do("tap " + tile.ID, "wait 1", "click BuildingUpgradeItemView(Clone)/Buy", "wait 2");
-        play.Until(() => tile.BuildingLevel == 1);
+        // Back in the idle state once the camera has returned; the new level then rises for a second.
+        play.Do("tap " + tile.ID, "wait 1", "click BuildingUpgradeItemView(Clone)/Buy", "wait 0.6");
+        for (int i = 0; i < 50 && tile.BuildingLevel == 0; i++) play.Do("wait 0.1");
         Assert.Equal(1, tile.BuildingLevel);
         Assert.True(Religions.GetReligionGold(1) < gold - 60 + 10);
         Assert.Contains(Play.Log(), l => l.text == "Strengthening territory");
         Assert.Contains(Play.Log(), l => l.text == "Upgraded Temple");
+
+        // Opened while it rises, held there by the pause: the refresh keeps the next level waiting for the upgrade.
+        play.Do("tap " + tile.ID, "click Pause", "wait 2");
+        Assert.True(tile.Building.isBeingBuild);
+        Assert.Equal("Wait for\nupgrade", Play.Text("BuildingUpgradeItemView(Clone)/statusInfo"));
     }
 
     [Fact]
