@@ -151,11 +151,12 @@ public class BuildingUpgradeViewer : MonoBehaviour {
 
 		for(int i = 0; i < itemsGenerated.Count; i++) {
 			// With the tile at level 1, item 2 becomes buyable or too expensive if no build is
-			// running, and items 3 and 4 stay locked. An item at or below the tile level turns
+			// running and no bought upgrade waits to land (the header's level is ahead of the tile's
+			// until then), and items 3 and 4 stay locked. An item at or below the tile level turns
 			// owned once an upgrade lands.
 			if(itemsGenerated[i].Level <= currentTile.BuildingLevel) {
 				itemsGenerated[i].SetOwned();
-			} else if(itemsGenerated[i].Level == (currentTile.BuildingLevel + 1) && !currentModel.isBeingBuild) {
+			} else if(itemsGenerated[i].Level == (currentTile.BuildingLevel + 1) && !currentModel.isBeingBuild && level == currentTile.BuildingLevel) {
 				if(currentModel.GetCost(currentTile.BuildingLevel + 1) <= tempGold) {
 					itemsGenerated[i].SetToBuy(currentTile.ReligionId == 1 ? true : false);
 				} else {
