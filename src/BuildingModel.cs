@@ -123,6 +123,7 @@ public class BuildingModel {
 		expansionType = _model.expansionType;
 		expansionWidth = _model.expansionWidth;
 		size = _model.size;
+		isWeapon = _model.isWeapon;
 		buildingReferencePerLevel = _model.buildingReferencePerLevel;
 		religionToBuilding = _model.religionToBuilding;
 		materialReference = _model.materialReference;
