@@ -471,13 +471,13 @@ public class BuildingModel {
 
 	/// <summary>
 	/// Callers pass only non-zero values; with withPlus false a positive value gets no sign, as in
-	/// the full stats list.
+	/// the full stats list. A negative value prints its own minus, so it gets none here.
 	/// </summary>
 	private string GetSign(int value, bool withPlus = true){
 		if(value > 0)
 						return withPlus?"+":string.Empty;
 				else
-						return "-";
+						return string.Empty;
 	}
 
 }
