@@ -316,7 +316,7 @@ public class BuildingPlacementState : ABaseActionState
             }
             else
             {
-                return 1;
+                return (_first.Position - startTile.Position).magnitude == (_second.Position - startTile.Position).magnitude ? 0 : 1;
             }
         });
 
