@@ -83,7 +83,10 @@ public class BuildingUpgradeItemView : MonoBehaviour {
 
 	public void SetToBuy(bool isLocal) {
 		// Only the local side gets the buy button and cost, and the background is resized to 320
-		// by 220 to fit them.
+		// by 220 to fit them. The labels lose the grey of a too expensive or locked row.
+		levelBonuses.color = Color.white;
+		levelInfo.color = Color.white;
+		statusInfo.color = Color.white;
 		if(isLocal) {
 			buyButton.SetActive(true);
 			CostItems.SetActive(true);
