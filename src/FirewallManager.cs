@@ -91,6 +91,19 @@ public class FirewallManager : MonoBehaviour
         {
             if ( _checkTimer > _maxCheckTime )
             {
+                // A wall whose tiles no longer hold two different religions goes back to the pool.
+                for ( int _i = 0; _i < currentFirewalls.Count; _i++ )
+                {
+                    if ( !currentFirewalls[_i].IsValid() )
+                    {
+                        freeWalls.Add( currentFirewalls[_i].Wall );
+
+                        currentFirewalls[_i].ReleaseWall();
+                        currentFirewalls.RemoveAt( _i );
+                        _i--;
+                    }
+                }
+
                 for ( int _religion = 1; _religion < GameManager.Instance.ReligionsManager.ReligionsCount; _religion++ )
                 {
                     GameObject _wall;
@@ -107,7 +120,7 @@ public class FirewallManager : MonoBehaviour
 
                             _newFirewall = currentFirewalls.FirstOrDefault( item => item.IsEqual( new Firewall( _bannedReligionTiles, _neighbour ) ) );
 
-                            if ( _newFirewall == null )
+                            if ( _newFirewall == null && new Firewall( _bannedReligionTiles, _neighbour ).IsValid() )
                             {
                                 _wall = GetFreeWall();
                                 _wall.transform.parent = transform;

@@ -45,13 +45,18 @@ public class TokensTreeLogTests
     }
 
     [Fact]
-    public void FirewallsGoUpAlongTheReligionsTilesAndFlashTheSky()
+    public void FirewallsStandWhereTwoReligionsMeetFlashTheSkyAndGoWithTheBorder()
     {
         Play play = Started();
         string day = Day();
         while (Day() == day) play.Do("wait 0.1");
-        play.Do("click Pause");
-        Color sky = SceneSetup.Get<Color>(Play.Find<FirewallManager>("FirewallManager"), "skyboxBaseColor");
+        // Paused once the day's tiles are worked out, a free tile beside the player's goes to a CPU religion.
+        play.Do("click Pause", "wait 1");
+        FirewallManager manager = Play.Find<FirewallManager>("FirewallManager");
+        Color sky = SceneSetup.Get<Color>(manager, "skyboxBaseColor");
+        List<MapTile> owned = SceneSetup.Get<Dictionary<int, HashSet<MapTile>>>(manager, "religionsToTiles").Values.SelectMany(t => t).ToList();
+        MapTile border = owned.Where(t => t.ReligionId == 1).SelectMany(t => t.GetNeighbours()).First(n => !n.IsWater() && n.ReligionId == 0);
+        border.InitializeReligion(2, 1f, 1f);
         bool flashed = false;
         for (int i = 0; i < 30; i++)
         {
@@ -59,17 +64,22 @@ public class TokensTreeLogTests
             flashed |= RenderSettings.skybox.GetColor("_Tint").r != sky.r || RenderSettings.skybox.GetColor("_Tint").g != sky.g;
         }
         play.Do("wait 2");
-        GameObject[] walls = Engine.SceneObjects.Where(g => g.name == "Firewall(Clone)" && g.GetComponentInChildren<MeshRenderer>().enabled).ToArray();
-        play.Do("click ResumePause");
+        System.Func<GameObject[]> walls = () => Engine.SceneObjects.Where(g => g.name == "Firewall(Clone)" && g.GetComponentInChildren<MeshRenderer>().enabled).ToArray();
+        // A wall for each two neighbouring tiles of two religions, none inside a religion or towards free land.
+        System.Func<int> borders = () => owned.SelectMany(t => t.GetNeighbours().Where(n => n.ReligionId > 0 && n.ReligionId != t.ReligionId).Select(n => System.Math.Min(t.ID, n.ID) + "-" + System.Math.Max(t.ID, n.ID))).Distinct().Count();
+        GameObject[] up = walls();
         Assert.True(flashed);
         Assert.Equal(sky.g, RenderSettings.skybox.GetColor("_Tint").g);
+        Assert.Equal(borders(), up.Length);
+        Assert.All(up, w => Assert.Contains(owned, t => t.Position == w.transform.position));
+        Assert.All(up, w => Assert.Equal(4, w.transform.GetChild(0).GetComponent<MeshFilter>().mesh.vertices.Length));
 
-        ReligionsManager religions = GameManager.Instance.ReligionsManager;
-        List<MapTile> owned = Enumerable.Range(1, religions.ReligionsCount - 1).SelectMany(r => religions.GetReligionTiles(r)).ToList();
-        int borders = owned.SelectMany(t => t.GetNeighbours().Where(n => !n.IsWater()).Select(n => System.Math.Min(t.ID, n.ID) + "-" + System.Math.Max(t.ID, n.ID))).Distinct().Count();
-        Assert.Equal(borders, walls.Length);
-        Assert.All(walls, w => Assert.Contains(owned, t => t.Position == w.transform.position));
-        Assert.All(walls, w => Assert.Equal(4, w.transform.GetChild(0).GetComponent<MeshFilter>().mesh.vertices.Length));
+        // Free again, the tile is no border: its wall goes.
+        border.ReleaseReligion();
+        play.Do("wait 3");
+        Assert.Equal(borders(), walls().Length);
+        Assert.True(walls().Length < up.Length);
+        play.Do("click ResumePause");
     }
 
     [Fact]
