@@ -130,8 +130,8 @@ public class FirewallManager : MonoBehaviour
 
                                 currentFirewalls.Add( _newFirewall );
 
-                                StopCoroutine( FlashSkybox() );
-                                StartCoroutine( FlashSkybox() );
+                                StopCoroutine( "FlashSkybox" );
+                                StartCoroutine( "FlashSkybox" );
                             }
                         }
                     }
