@@ -107,9 +107,13 @@ public class GodTokensManager : MonoBehaviour
 		
 		// The search steps forward with wraparound until it finds land with no building and a
 		// religion id of 1 or less. Ids of 2 and up are the faith ids given out by Generator.
+		// Back at its first tile it has found none, and no token spawns.
+		int _firstIndex = _tileIndex;
 		while(_tile.IsWater() || _tile.ContainsBuilding() || _tile.ReligionId > 1)
 		{
 			_tileIndex = (_tileIndex + 1)%GameManager.Instance.Map.MapTiles.Count;
+			if(_tileIndex == _firstIndex)
+				return;
 			_tile = GameManager.Instance.Map.MapTiles[_tileIndex];
 		}
 		

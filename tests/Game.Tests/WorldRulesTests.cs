@@ -139,4 +139,16 @@ public class WorldRulesTests
         GameManager.Instance.GodTokensManager.Reset();
         Assert.DoesNotContain(Engine.SceneObjects, go => go.GetComponent<GodToken>() != null && go.activeSelf);
     }
+
+    [Fact]
+    public void NoGodTokenSpawnsWhenNoLandIsFree()
+    {
+        new Play().NewGame();
+        foreach (MapTile tile in Map.MapTiles.Where(t => !t.IsWater())) tile.InitializeReligion(2, 1f, 1f);
+        // The search for free land ends, on a thread of its own so that a search without end fails the test.
+        System.Threading.Thread spawn = new System.Threading.Thread(GameManager.Instance.GodTokensManager.SpawnToken) { IsBackground = true };
+        spawn.Start();
+        Assert.True(spawn.Join(10000));
+        Assert.DoesNotContain(Engine.SceneObjects, go => go.GetComponent<GodToken>() != null && go.activeSelf);
+    }
 }
