@@ -50,7 +50,7 @@ public class Firewall
             }
             else
             {
-                return 1;
+                return ( firstReligion.Position + _first - _halfPos ).magnitude == ( firstReligion.Position + _second - _halfPos ).magnitude ? 0 : 1;
             }
         } );
 

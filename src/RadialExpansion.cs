@@ -196,7 +196,7 @@ public class RadialExpansion : AExpansion
                 return -1;
             }
 
-            return 1;
+            return (_first.Position - startTile.Position).magnitude == (_second.Position - startTile.Position).magnitude ? 0 : 1;
         });
 
         this.influencedTiles.Clear();
