@@ -21,7 +21,7 @@ public class AITaskDevelopIncome : AITask {
 			BuildingModel buildingModel = BuildingsHelper.getBestBuildingWithinCost(possiblePurchase,controller.Religion.Gold);
 			
 			if(buildingModel!= null&&buildingModel.GetCost(0)<=controller.Religion.Gold){
-				Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, tile),GameManager.Instance.Player.CurrentTurn);
+				Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, tile),controller.Player.CurrentTurn);
 				
 				return true;
 			}}

@@ -58,7 +58,7 @@ public class AttackTask: AITask{
 					}
 					secondTile = TilesHelper.getTileWithBestParam(enemyTiles, 0);
 					Debug.Log("Attacking enemy: "+ buildingModel.ExpansionType.ToString());
-					Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, tile),GameManager.Instance.Player.CurrentTurn);
+					Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, tile),controller.Player.CurrentTurn);
 				}
 				Debug.Log("Attacking enemy: "+ buildingModel.ExpansionType.ToString());
 				
@@ -66,9 +66,9 @@ public class AttackTask: AITask{
 				// need just the start tile. Gold is not taken here, since BuildBuildingAction
 				// checks cost and ownership again when the turn resolves.
 				if(secondTile == null) {
-					Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, tile),GameManager.Instance.Player.CurrentTurn);
+					Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, tile),controller.Player.CurrentTurn);
 				}else{
-					Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, tile,secondTile),GameManager.Instance.Player.CurrentTurn);
+					Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, tile,secondTile),controller.Player.CurrentTurn);
 				}
 
 				

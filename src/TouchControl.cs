@@ -44,7 +44,7 @@ public class TouchControl : IControl {
 		float result = distance - lastDistance;
 		lastDistance = distance;
 
-		return result / (Screen.dpi * 0.001f);
+		return Screen.dpi != 0 ? result / (Screen.dpi * 0.001f) : result;
 		#endif
 		return 0;
 	}

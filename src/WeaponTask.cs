@@ -68,7 +68,7 @@ public class WeaponTask: AITask{
 		WorldMap.GetMapArea(ref area, target, weapon.Area);
 
 		Debug.Log ("Performing attack");
-		Sync.getInstance().addPlayerAction(new UseWeaponPlayerAction(this.controller.Player, weapon,target,area),GameManager.Instance.Player.CurrentTurn);
+		Sync.getInstance().addPlayerAction(new UseWeaponPlayerAction(this.controller.Player, weapon,target,area),controller.Player.CurrentTurn);
        return true;
     }
 }
