@@ -51,7 +51,7 @@ public class WorldPathSearch {
 					continue;
 				}
 
-				int _t2 = 1;
+				float _t2 = _currentTile.G + (_neighbours[i].Position - _currentTile.owner.Position).magnitude;
 				
 				//if its on the open list and the fragility is higher
 				int _t2_index = -1;

@@ -115,6 +115,31 @@ public class WorldRulesTests
     }
 
     [Fact]
+    public void APathOverLandIsTheShortestAroundTheWater()
+    {
+        new Play().NewGame();
+        // The least length over land from one tile to each other, neighbour by neighbour.
+        MapTile start = Map.MapTiles.First(t => !t.IsWater());
+        Dictionary<MapTile, float> least = new Dictionary<MapTile, float> { { start, 0f } };
+        Queue<MapTile> open = new Queue<MapTile>(new[] { start });
+        while (open.Count > 0)
+        {
+            MapTile tile = open.Dequeue();
+            foreach (MapTile next in tile.GetNeighbours().Where(n => !n.IsWater()))
+            {
+                float length = least[tile] + (next.Position - tile.Position).magnitude;
+                if (!least.ContainsKey(next) || length < least[next]) { least[next] = length; open.Enqueue(next); }
+            }
+        }
+        foreach (MapTile end in least.Keys.OrderByDescending(t => least[t]).Take(5))
+        {
+            List<MapTile> path = WorldPathSearch.GetShortestPath(start, end);
+            Assert.Equal(end, path.Last());
+            Assert.Equal(least[end], path.Zip(path.Skip(1), (a, b) => (b.Position - a.Position).magnitude).Sum(), 0.01f);
+        }
+    }
+
+    [Fact]
     public void AnEndedExpansionGoesWithItsBuildingAndLeavesTheOthers()
     {
         new Play().NewGame();
