@@ -88,7 +88,7 @@ public class WorldPathSearch {
 					if (_first.F < _second.F)
 						return -1;
 					else
-						return 1;
+						return _first.F == _second.F ? 0 : 1;
 				});
 			}
 			
