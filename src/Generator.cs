@@ -224,7 +224,7 @@ public static class Generator {
 		// Spot high tiles and WaterFill neighbours that are separate by 
 		HashSet<MapTile> _collector = new HashSet<MapTile>();
 		int _heighestTile = 0;
-		float _height = _map.MapTiles[0].Position.y;
+		float _height = float.MinValue;
 		// The highest land tile becomes the reference point for connectivity. Each land tile
 		// touching water is collected once, because the collector is a set.
 		for (int i = 0; i < _map.MapTiles.Count; i++) {

@@ -115,6 +115,17 @@ public class WorldRulesTests
     }
 
     [Fact]
+    public void TheLandJoinedToTheHighestLandTileStaysWhenTheFirstTileIsWaterAboveIt()
+    {
+        new Play().NewGame();
+        WorldMap map = Map;
+        // The first tile lies on the equator: water there and over the whole north, land only in the south.
+        foreach (MapTile tile in map.MapTiles.Where(t => t.Position.y > -30f)) tile.WaterFill(1);
+        Generator.GenerateTerrainData(ref map, new TerrainGenerationData(0, 0, 0));
+        Assert.Contains(map.MapTiles, t => !t.IsWater());
+    }
+
+    [Fact]
     public void APathOverLandIsTheShortestAroundTheWater()
     {
         new Play().NewGame();
