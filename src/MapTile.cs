@@ -666,7 +666,7 @@ public class MapTile
 
         if (futureStateData.religionStrength < 0 && (building == null || !building.isBeingBuild))
         {
-            futureStateData.religionStrength -= Mathf.Clamp(futureStateData.religionStrength, 0, 1);
+            futureStateData.religionStrength = Mathf.Clamp(-futureStateData.religionStrength, 0, 1);
             futureStateData.expansionStrength = _religions.GetReligionExpansion(winningReligion);
             _religions.RemoveReligionTile(ReligionId, this);
             lastReligionId = ReligionId;

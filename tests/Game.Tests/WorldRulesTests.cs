@@ -24,7 +24,7 @@ public class WorldRulesTests
     public void ATileIsTakenWhenAnExpansionPushesItOrTwoReligionsContestIt()
     {
         new Play().NewGame();
-        // Beside one religion only a tile holds, until an expansion of that religion pushes it.
+        // Beside one religion only a tile holds, until an expansion of that religion pushes it: then that religion holds it.
         MapTile pushed = Map.MapTiles.First(t => Free(t) && t.GetNeighbours().All(n => n.ReligionId == 0) && t.GetNeighbours().Any(Free));
         pushed.GetNeighbours().First(Free).InitializeReligion(1, 0.05f, 0.05f);
         Day(pushed);
@@ -32,6 +32,7 @@ public class WorldRulesTests
         pushed.AddLocalBoost(1, 1f);
         Day(pushed);
         Assert.Equal(1, pushed.ReligionId);
+        Assert.True(pushed.ReligionStrength > 0f);
         Assert.Contains(pushed, Religions.GetReligionTiles(1));
 
         // Between two religions a tile weakens day by day until one of them takes it.
