@@ -373,11 +373,11 @@ public class MapTile
                 else
                 {
                     _grouped[_currentGroup].Add(neighbours[i]);
+                }
 
-                    if (_grouped[_currentGroup].Count == _size - 1)
-                    {
-                        return _grouped[_currentGroup];
-                    }
+                if (_grouped[_currentGroup].Count == _size - 1)
+                {
+                    return _grouped[_currentGroup];
                 }
             }
             else
@@ -422,7 +422,7 @@ public class MapTile
         {
             for (int i = 0; i < neighbours.Count; i++)
             {
-                if (neighbours[i].ReligionId != ReligionId) { return false; }
+                if (neighbours[i].ReligionId != ReligionId || neighbours[i].ContainsBuilding()) { return false; }
             }
             return true;
         }

@@ -183,6 +183,22 @@ public class BuildingsTests
     }
 
     [Fact]
+    public void ABuildingOfTwoTilesTakesAFreeNeighbourAndOneOfSixNoneBesideABuilding()
+    {
+        new Play().NewGame();
+        // A tile whose neighbours, and theirs, are the player's free land.
+        MapTile tile = Map.MapTiles.First(t => t.GetNeighbours().All(n => n.GetNeighbours().All(o => !o.IsWater() && o.ReligionId == 0)));
+        foreach (MapTile o in tile.GetNeighbours().SelectMany(n => n.GetNeighbours()).Distinct()) o.InitializeReligion(1, 0.05f, 0.05f);
+        BuildingModel model = WorldTests.Radial();
+        SceneSetup.Set(model, "size", 2);
+        tile.AddBuilding(model);
+        MapTile second = tile.Building.AssignedTiles.Last();
+        Assert.Equal(2, tile.Building.AssignedTiles.Count);
+        Assert.True(second.IsNeighbourOf(tile));
+        Assert.False(tile.GetNeighbours().First(n => !n.ContainsBuilding()).IsTilePossibleToPlace(6));
+    }
+
+    [Fact]
     public void PlacementRefusesATakenTileAndACancelStopsThePreview()
     {
         Play play = Rich();
