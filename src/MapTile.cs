@@ -274,7 +274,7 @@ public class MapTile
         for (int i = 0; i < building.AssignedTiles.Count; i++)
         {
             if (building.AssignedTiles[i] != this) { 
-                building.AssignedTiles[i].buildingsBoost = buildingsBoost; 
+                building.AddBoost(ref building.AssignedTiles[i].buildingsBoost, buildingLevel); 
             }
         }
     }

@@ -196,6 +196,12 @@ public class BuildingsTests
         Assert.Equal(2, tile.Building.AssignedTiles.Count);
         Assert.True(second.IsNeighbourOf(tile));
         Assert.False(tile.GetNeighbours().First(n => !n.ContainsBuilding()).IsTilePossibleToPlace(6));
+
+        // Once it is gone, a building on its second tile boosts that tile alone.
+        tile.DestroyBuildings(false);
+        second.AddBuilding(WorldTests.Radial());
+        Assert.Equal(0.5f, second.BuildingExpansionStrength, 3);
+        Assert.Equal(0f, tile.BuildingExpansionStrength);
     }
 
     [Fact]
