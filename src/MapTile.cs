@@ -636,6 +636,15 @@ public class MapTile
 
             takeOverCounter = 0.01f;
 
+            if (lastReligionId == 1 && winningReligion != 1)
+            {
+                GameManager.Instance.Score.LostTiles++;
+            }
+            else if (lastReligionId != 1 && winningReligion == 1)
+            {
+                GameManager.Instance.Score.TakenOverTiles++;
+            }
+
             if (building != null) { ownerMap.AddToDestroyBuildings(this); }
 
             ReligionId = winningReligion;
