@@ -867,7 +867,7 @@ public class MapTile
 
             float _angle = Vector3.Angle(_direction, _firstDirection);
             Vector3 _cross = Vector3.Cross(_direction, _firstDirection);
-            if (_cross.y < 0) { _angle = 360f - _angle; }
+            if (Vector3.Dot(_cross, Position) < 0) { _angle = 360f - _angle; }
 
             _dictionary.Add(neighbours[i], _angle);
         }
