@@ -262,6 +262,10 @@ public class HexTile
 
                 v1 = new Vector3( v2.x, v2.y, v2.z );
                 v2 = _tempV1;
+
+                Vector3 _tempNormal1 = _normal1;
+                _normal1 = _normal2;
+                _normal2 = _tempNormal1;
             }
 
             if ( tiles[_triangle.hexC].vertPos == vertPos )
@@ -270,6 +274,10 @@ public class HexTile
 
                 v1 = new Vector3( v3.x, v3.y, v3.z );
                 v3 = _tempV1;
+
+                Vector3 _tempNormal1 = _normal1;
+                _normal1 = _normal3;
+                _normal3 = _tempNormal1;
             }
 
             elements.Add( _indexCounter );
