@@ -95,7 +95,7 @@ public static class Generator {
 		// Cache banned fields
 		List<MapTile> byPassTiles = new List<MapTile>();
 		List<MapTile> bannedTiles = new List<MapTile>();
-		List<MapTile> allTiles = new List<MapTile>(_map.MapTiles);
+		List<MapTile> allTiles = _map.MapTiles.FindAll(_tile => !_tile.IsWater());
 		
 		// Calculates minimal distance between spreading zones
 		// Using little bit of a magic number, to secure at least some isolation
@@ -145,7 +145,7 @@ public static class Generator {
 				}
 			}
 			
-			// When the strong candidates run out before every religion has a tile, all map tiles
+			// When the strong candidates run out before every religion has a tile, all land tiles
 			// become candidates.
 			if(_strongTiles.Count == 0 && i < _religionsCount) {
 				_strongTiles = allTiles;

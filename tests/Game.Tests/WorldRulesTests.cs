@@ -116,6 +116,18 @@ public class WorldRulesTests
     }
 
     [Fact]
+    public void StartTilesPickedFromTheWholeMapAreLand()
+    {
+        new Play().NewGame();
+        WorldMap map = Map;
+        // Land only at three tiles far apart on the equator, the first of them the one strong tile.
+        List<MapTile> land = new[] { 0f, 2.1f, 4.2f }.Select(a => map.MapTiles.OrderBy(t => (t.Position - new Vector3((float)Math.Cos(a), 0f, (float)Math.Sin(a)) * 100f).magnitude).First()).ToList();
+        foreach (MapTile tile in map.MapTiles) SceneSetup.Get<HexTile>(tile, "globeTile").terrainType = land.Contains(tile) ? TerrainType.LAND : TerrainType.WATER;
+        Generator.GenerateReligions(ref map, 3, new List<MapTile> { land[0] });
+        Assert.Equal(new[] { 2, 3, 4 }, land.Select(t => t.ReligionId).OrderBy(i => i));
+    }
+
+    [Fact]
     public void TheLandJoinedToTheHighestLandTileStaysWhenTheFirstTileIsWaterAboveIt()
     {
         new Play().NewGame();
