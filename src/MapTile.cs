@@ -274,7 +274,7 @@ public class MapTile
         for (int i = 0; i < building.AssignedTiles.Count; i++)
         {
             if (building.AssignedTiles[i] != this) { 
-                building.AssignedTiles[i].buildingsBoost = buildingsBoost; 
+                building.AddBoost(ref building.AssignedTiles[i].buildingsBoost, buildingLevel); 
             }
         }
     }
@@ -373,11 +373,11 @@ public class MapTile
                 else
                 {
                     _grouped[_currentGroup].Add(neighbours[i]);
+                }
 
-                    if (_grouped[_currentGroup].Count == _size - 1)
-                    {
-                        return _grouped[_currentGroup];
-                    }
+                if (_grouped[_currentGroup].Count == _size - 1)
+                {
+                    return _grouped[_currentGroup];
                 }
             }
             else
@@ -422,7 +422,7 @@ public class MapTile
         {
             for (int i = 0; i < neighbours.Count; i++)
             {
-                if (neighbours[i].ReligionId != ReligionId) { return false; }
+                if (neighbours[i].ReligionId != ReligionId || neighbours[i].ContainsBuilding()) { return false; }
             }
             return true;
         }
@@ -636,6 +636,15 @@ public class MapTile
 
             takeOverCounter = 0.01f;
 
+            if (lastReligionId == 1 && winningReligion != 1)
+            {
+                GameManager.Instance.Score.LostTiles++;
+            }
+            else if (lastReligionId != 1 && winningReligion == 1)
+            {
+                GameManager.Instance.Score.TakenOverTiles++;
+            }
+
             if (building != null) { ownerMap.AddToDestroyBuildings(this); }
 
             ReligionId = winningReligion;
@@ -666,7 +675,7 @@ public class MapTile
 
         if (futureStateData.religionStrength < 0 && (building == null || !building.isBeingBuild))
         {
-            futureStateData.religionStrength -= Mathf.Clamp(futureStateData.religionStrength, 0, 1);
+            futureStateData.religionStrength = Mathf.Clamp(-futureStateData.religionStrength, 0, 1);
             futureStateData.expansionStrength = _religions.GetReligionExpansion(winningReligion);
             _religions.RemoveReligionTile(ReligionId, this);
             lastReligionId = ReligionId;
@@ -858,7 +867,7 @@ public class MapTile
 
             float _angle = Vector3.Angle(_direction, _firstDirection);
             Vector3 _cross = Vector3.Cross(_direction, _firstDirection);
-            if (_cross.y < 0) { _angle = 360f - _angle; }
+            if (Vector3.Dot(_cross, Position) < 0) { _angle = 360f - _angle; }
 
             _dictionary.Add(neighbours[i], _angle);
         }

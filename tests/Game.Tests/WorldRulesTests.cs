@@ -24,7 +24,7 @@ public class WorldRulesTests
     public void ATileIsTakenWhenAnExpansionPushesItOrTwoReligionsContestIt()
     {
         new Play().NewGame();
-        // Beside one religion only a tile holds, until an expansion of that religion pushes it.
+        // Beside one religion only a tile holds, until an expansion of that religion pushes it: then that religion holds it.
         MapTile pushed = Map.MapTiles.First(t => Free(t) && t.GetNeighbours().All(n => n.ReligionId == 0) && t.GetNeighbours().Any(Free));
         pushed.GetNeighbours().First(Free).InitializeReligion(1, 0.05f, 0.05f);
         Day(pushed);
@@ -32,6 +32,7 @@ public class WorldRulesTests
         pushed.AddLocalBoost(1, 1f);
         Day(pushed);
         Assert.Equal(1, pushed.ReligionId);
+        Assert.True(pushed.ReligionStrength > 0f);
         Assert.Contains(pushed, Religions.GetReligionTiles(1));
 
         // Between two religions a tile weakens day by day until one of them takes it.
@@ -112,6 +113,54 @@ public class WorldRulesTests
         int count = map.MapTiles.Count;
         Generator.GenerateReligions(ref map, 3, new List<MapTile> { map.MapTiles.First(Free) });
         Assert.Equal(count, map.MapTiles.Count);
+    }
+
+    [Fact]
+    public void StartTilesPickedFromTheWholeMapAreLand()
+    {
+        new Play().NewGame();
+        WorldMap map = Map;
+        // Land only at three tiles far apart on the equator, the first of them the one strong tile.
+        List<MapTile> land = new[] { 0f, 2.1f, 4.2f }.Select(a => map.MapTiles.OrderBy(t => (t.Position - new Vector3((float)Math.Cos(a), 0f, (float)Math.Sin(a)) * 100f).magnitude).First()).ToList();
+        foreach (MapTile tile in map.MapTiles) SceneSetup.Get<HexTile>(tile, "globeTile").terrainType = land.Contains(tile) ? TerrainType.LAND : TerrainType.WATER;
+        Generator.GenerateReligions(ref map, 3, new List<MapTile> { land[0] });
+        Assert.Equal(new[] { 2, 3, 4 }, land.Select(t => t.ReligionId).OrderBy(i => i));
+    }
+
+    [Fact]
+    public void TheLandJoinedToTheHighestLandTileStaysWhenTheFirstTileIsWaterAboveIt()
+    {
+        new Play().NewGame();
+        WorldMap map = Map;
+        // The first tile lies on the equator: water there and over the whole north, land only in the south.
+        foreach (MapTile tile in map.MapTiles.Where(t => t.Position.y > -30f)) tile.WaterFill(1);
+        Generator.GenerateTerrainData(ref map, new TerrainGenerationData(0, 0, 0));
+        Assert.Contains(map.MapTiles, t => !t.IsWater());
+    }
+
+    [Fact]
+    public void APathOverLandIsTheShortestAroundTheWater()
+    {
+        new Play().NewGame();
+        // The least length over land from one tile to each other, neighbour by neighbour.
+        MapTile start = Map.MapTiles.First(t => !t.IsWater());
+        Dictionary<MapTile, float> least = new Dictionary<MapTile, float> { { start, 0f } };
+        Queue<MapTile> open = new Queue<MapTile>(new[] { start });
+        while (open.Count > 0)
+        {
+            MapTile tile = open.Dequeue();
+            foreach (MapTile next in tile.GetNeighbours().Where(n => !n.IsWater()))
+            {
+                float length = least[tile] + (next.Position - tile.Position).magnitude;
+                if (!least.ContainsKey(next) || length < least[next]) { least[next] = length; open.Enqueue(next); }
+            }
+        }
+        foreach (MapTile end in least.Keys.OrderByDescending(t => least[t]).Take(5))
+        {
+            List<MapTile> path = WorldPathSearch.GetShortestPath(start, end);
+            Assert.Equal(end, path.Last());
+            Assert.Equal(least[end], path.Zip(path.Skip(1), (a, b) => (b.Position - a.Position).magnitude).Sum(), 0.01f);
+        }
     }
 
     [Fact]
