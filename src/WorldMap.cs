@@ -337,7 +337,7 @@ public class WorldMap : MonoBehaviour
 
 						if (updateState == 0) { //Update map tiles calculations
 
-								_measure = DateTime.Now.Millisecond;
+								_measure = Environment.TickCount;
 
 								ReligionsManager _rm = GameManager.Instance.ReligionsManager;
 
@@ -359,7 +359,7 @@ public class WorldMap : MonoBehaviour
 								}
 								
 								if (tilesIndex == 0) { //Finished
-									calculationsTime = (DateTime.Now.Millisecond - _measure) / 1000.0f;
+									calculationsTime = (Environment.TickCount - _measure) / 1000.0f;
 
 									// Do we have to slow down the game?
 									if (timeInterval < calculationsTime) {
