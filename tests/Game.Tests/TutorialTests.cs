@@ -37,10 +37,10 @@ public class TutorialTests
         foreach (string line in lines) play.Do(line, "wait 1");
     }
 
-    /// <summary>A tile of the tiles listing: of an owner, or lit (marked +) where the owner is null, without a building where asked.</summary>
-    static int Pick(Play play, string owner, bool free = false)
+    /// <summary>A tile of the tiles listing: of an owner, or lit (marked +) where the owner is null.</summary>
+    static int Pick(Play play, string owner)
     {
-        return Play.Id(play.Tiles(owner).First(e => (owner != null || e.EndsWith("+")) && !(free && e.Contains("*"))));
+        return Play.Id(play.Tiles(owner).First(e => owner != null || e.EndsWith("+")));
     }
 
     static int HudNumber(string label) { return int.Parse(Play.Text(label)); }
@@ -55,7 +55,8 @@ public class TutorialTests
         Until(play, () => Play.IsActive("finalOkButton"));
         Type(play, "click finalOkButton", "click categoryButton", "click BUILDINGS", "click buildingsOk", "click TEMPLE/Buy");
         Until(play, () => HudNumber("goldLabel") >= 40);
-        int temple = Pick(play, "religion 1 (yours)", true);
+        // A tile lit for the temple: one of the player's that had no building when it was bought (the road's may have gone since).
+        int temple = Pick(play, null);
         // A long day: the second tap comes before the temple stands, and is ignored.
         GameManager.Instance.ChangeTimeInterval(60f);
         Type(play, "tap " + temple, "tap " + temple);
