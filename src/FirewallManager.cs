@@ -113,14 +113,14 @@ public class FirewallManager : MonoBehaviour
                     {
                         foreach ( MapTile _neighbour in _bannedReligionTiles.GetNeighbours() )
                         {
-                            if ( _neighbour.IsWater() )
+                            if ( _neighbour.IsWater() || !new Firewall( _bannedReligionTiles, _neighbour ).IsValid() )
                             {
                                 continue;
                             }
 
                             _newFirewall = currentFirewalls.FirstOrDefault( item => item.IsEqual( new Firewall( _bannedReligionTiles, _neighbour ) ) );
 
-                            if ( _newFirewall == null && new Firewall( _bannedReligionTiles, _neighbour ).IsValid() )
+                            if ( _newFirewall == null )
                             {
                                 _wall = GetFreeWall();
                                 _wall.transform.parent = transform;
