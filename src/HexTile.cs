@@ -210,7 +210,7 @@ public class HexTile
     public void CreateGeometry( Transform _root, int threshold, List<HexTile> tiles, Material _mat )
     {
         gameObject = new GameObject( id.ToString() );
-        gameObject.layer = 8;
+        gameObject.layer = LayersDefined.MAP;
         gameObject.isStatic = true;
         gameObject.transform.position = vertPos;
 
