@@ -44,45 +44,45 @@ public class WorldPathSearch {
 			
 			for (int i = 0; i < _neighbours.Count; i++) {
 				
-				PathNode _t = new PathNode(_neighbours[i]);
+				PathNode _node = new PathNode(_neighbours[i]);
 
 				//Test to the costs of moving to that neighbour
 				if (_neighbours[i].IsWater()) {
 					continue;
 				}
 
-				float _t2 = _currentTile.G + (_neighbours[i].Position - _currentTile.owner.Position).magnitude;
+				float _cost = _currentTile.G + (_neighbours[i].Position - _currentTile.owner.Position).magnitude;
 				
 				//if its on the open list and the fragility is higher
-				int _t2_index = -1;
+				int _openIndex = -1;
 				for (int j = 0; j < openedTiles.Count; j++) {
 					if (openedTiles[j].owner.ID == _neighbours[i].ID) {
-						_t2_index = j;
+						_openIndex = j;
 						break;
 					}
 				}
-				if (_t2_index != -1 && openedTiles[_t2_index].G <= _t2)
+				if (_openIndex != -1 && openedTiles[_openIndex].G <= _cost)
 					continue;
 				
 				//if its on the close list and the fragility is higher
-				int _t3_index = -1;
+				int _closedIndex = -1;
 				for (int j = 0; j < closedTiles.Count; j++) {
 					if (closedTiles[j].owner.ID == _neighbours[i].ID) {
-						_t3_index = j;
+						_closedIndex = j;
 						break;
 					}
 				}
-				if (_t3_index != -1 && closedTiles[_t3_index].G <= _t2)
+				if (_closedIndex != -1 && closedTiles[_closedIndex].G <= _cost)
 					continue;
 				
 				//connect and recalc heurisitcs
-				_t.parent = _currentTile;
-				_t.G = _t2;
-				_t.H = (_neighbours[i].Position - _end.Position).magnitude;
-				_t.F = _t.G + _t.H;
+				_node.parent = _currentTile;
+				_node.G = _cost;
+				_node.H = (_neighbours[i].Position - _end.Position).magnitude;
+				_node.F = _node.G + _node.H;
 				
 				//add it to the right place 
-				openedTiles.Add(_t); //and sort
+				openedTiles.Add(_node); //and sort
 				
 				openedTiles.Sort(delegate(PathNode _first, PathNode _second) {
 					if (_first.F < _second.F)
