@@ -2,7 +2,7 @@
  * Picks one tile that lies on the religion's border and is also threatened, then queues an
  * expansion building there for the current turn. Border tiles that already carry buildings are
  * dropped first. The rest are intersected with the threatened set, and the last entry of the list
- * from SortByStrengthDescending is taken. Only radial expansion buildings are offered to
+ * from SortByStrengthAscending is taken. Only radial expansion buildings are offered to
  * getBestBuildingWithinCost, which works against the religion's current gold.
  */
 using UnityEngine;
@@ -30,7 +30,7 @@ public class AttackTask: AITask{
 		//intersect boarder tiles and threatened. Consider attack only on intersection of them.
         HashSet<MapTile> findings = TilesHelper.getIntersectingTiles(boarderTiles,threatenedTiles);
       
-        List<MapTile> sortedTiles = TilesHelper.SortByStrengthDescending(findings);
+        List<MapTile> sortedTiles = TilesHelper.SortByStrengthAscending(findings);
 		Debug.Log ("Sorted tiles to attack: "+sortedTiles.Count);
 		//we have at least one boarder with intersecting threatfull tiles
         if(sortedTiles.Count>0){

@@ -51,9 +51,9 @@ public class DefendTask: AITask{
 			BuildingModel buildingModel = BuildingsHelper.getBestBuildingWithinCost(possiblePurchase,controller.Religion.Gold);
             if(buildingModel!=null){
 				Debug.Log ("Defending boundaries");
-                // The tile is the last entry of the list from SortByPopulationDescending. Indexing
+                // The tile is the last entry of the list from SortByPopulationAscending. Indexing
                 // it with findings.Count relies on that list being as long as the set.
-                Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, TilesHelper.SortByPopulationDescending(findings)[findings.Count-1]),controller.Player.CurrentTurn);
+                Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, TilesHelper.SortByPopulationAscending(findings)[findings.Count-1]),controller.Player.CurrentTurn);
             }
         }
 		return true;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public static class TilesHelper
 {
-	static Comparison<MapTile> tileComparerDesc = delegate (MapTile _first, MapTile _second)
+	static Comparison<MapTile> tileComparerPopulation = delegate (MapTile _first, MapTile _second)
 	{
 		if (_first.Population.Calculate() > _second.Population.Calculate())
 		{
@@ -223,21 +223,21 @@ public static class TilesHelper
 		return tiles;
 	}
 
-	public static List<MapTile> SortByPopulationDescending(this HashSet<MapTile> mapTiles)
+	public static List<MapTile> SortByPopulationAscending(this HashSet<MapTile> mapTiles)
 	{
 		List<MapTile> tiles = ToList(mapTiles);
-		tiles.Sort(tileComparerDesc);
+		tiles.Sort(tileComparerPopulation);
 		return tiles;
 	}
 
-	public static List<MapTile> SortByWealthDescending(this HashSet<MapTile> mapTiles)
+	public static List<MapTile> SortByWealthAscending(this HashSet<MapTile> mapTiles)
 	{
 		List<MapTile> tiles = ToList(mapTiles);
 		tiles.Sort(tileComparerWealth);
 		return tiles;
 	}
 
-	public static List<MapTile> SortByStrengthDescending(this HashSet<MapTile> mapTiles)
+	public static List<MapTile> SortByStrengthAscending(this HashSet<MapTile> mapTiles)
 	{
 		List<MapTile> tiles = ToList(mapTiles);
 		tiles.Sort(tileComparerStrength);

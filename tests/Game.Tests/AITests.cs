@@ -119,9 +119,9 @@ public class AITests
         new Play().NewGame();
         // Most tiles share a strength of 0 and many a wealth; a building stands twice in its list.
         HashSet<MapTile> tiles = new HashSet<MapTile>(WorldTests.Map.MapTiles);
-        Assert.Equal(tiles.Select(t => t.ReligionStrength).OrderBy(v => v), tiles.SortByStrengthDescending().Select(t => t.ReligionStrength));
-        Assert.Equal(tiles.Select(t => t.Population.wealth).OrderBy(v => v), tiles.SortByWealthDescending().Select(t => t.Population.wealth));
-        Assert.Equal(tiles.Count, tiles.SortByPopulationDescending().Count);
+        Assert.Equal(tiles.Select(t => t.ReligionStrength).OrderBy(v => v), tiles.SortByStrengthAscending().Select(t => t.ReligionStrength));
+        Assert.Equal(tiles.Select(t => t.Population.wealth).OrderBy(v => v), tiles.SortByWealthAscending().Select(t => t.Population.wealth));
+        Assert.Equal(tiles.Count, tiles.SortByPopulationAscending().Count);
         List<BuildingModel> buildings = BuildingsManager.Instance.GetBuildingModelsWithParam(Params.IDS.RELIGION);
         buildings.AddRange(buildings.ToList());
         Assert.Equal(buildings.Select(b => b.GetCost()).OrderByDescending(c => c), buildings.SortByCost().Select(b => b.GetCost()));
