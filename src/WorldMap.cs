@@ -105,8 +105,7 @@ public class WorldMap : MonoBehaviour
 				{
 						timeInterval = value;
 
-						float _tmp = 30 * ( 1.0f / timeInterval);
-						tilesPerFrame = (int)_tmp;
+						tilesPerFrame = (int)(30 * ( 1.0f / timeInterval));
 
 						Debug.Log("tilesPerFrame " + tilesPerFrame);
 				}
