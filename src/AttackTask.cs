@@ -56,7 +56,7 @@ public class AttackTask: AITask{
 						Debug.Log("EnemyTiles to attack cannot be found");
 						return false;
 					}
-					secondTile = TilesHelper.getTileWithBestParam(enemyTiles, 0);
+					secondTile = TilesHelper.getTileWithBestParam(enemyTiles, Params.RELIGION);
 					Debug.Log("Attacking enemy: "+ buildingModel.ExpansionType.ToString());
 					Sync.getInstance().addPlayerAction(new BuildBuildingAction(this.controller.Player, buildingModel, tile),controller.Player.CurrentTurn);
 				}
