@@ -95,8 +95,8 @@ public class AITaskDevelop: AITask {
 					// native side leads, expansion and income alternate.
 					if( expansionNativePopulation >  expansionPlayer &&isLastExpansion[controller.Religion.Id]){
 						isLastTemple[controller.Religion.Id] = false;
-						AITaskDevelopIncome b  = new AITaskDevelopIncome(controller);
-						if(b.ProcessTask()){
+						AITaskDevelopIncome incomeTask  = new AITaskDevelopIncome(controller);
+						if(incomeTask.ProcessTask()){
 							Debug.Log ("GO FOR INCOME"+controller.Religion.Id);
 							isLastExpansion[controller.Religion.Id] = false ;
 						}
@@ -122,8 +122,8 @@ public class AITaskDevelop: AITask {
 					float expansionPlayer = sumsPlayer.getVal(Params.IDS.EXPANSION)/(GameManager.Instance.ReligionsManager.GetPlayer(controller.Religion.Id).GoldCalcRatio*0.5f);
 
 					if( expansionNativePopulation > expansionPlayer && isLastTemple[controller.Religion.Id]){
-						AITaskDevelopIncome b  = new AITaskDevelopIncome(controller);
-						if(b.ProcessTask()){
+						AITaskDevelopIncome incomeTask  = new AITaskDevelopIncome(controller);
+						if(incomeTask.ProcessTask()){
 							Debug.Log ("GO FOR INCOME"+controller.Religion.Id);
 							isLastTemple[controller.Religion.Id] = false;
 							isLastExpansion[controller.Religion.Id] = false ;
@@ -133,8 +133,8 @@ public class AITaskDevelop: AITask {
 					}else{
 					
 					//expand religion
-						AITaskDevelopReligion c  = new AITaskDevelopReligion(controller);
-						if(c.ProcessTask()){
+						AITaskDevelopReligion religionTask  = new AITaskDevelopReligion(controller);
+						if(religionTask.ProcessTask()){
 							Debug.Log ("GO FOR EXPANSION"+controller.Religion.Id);
 							isLastTemple[controller.Religion.Id] = true;
 							isLastExpansion[controller.Religion.Id] = false ;
