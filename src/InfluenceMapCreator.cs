@@ -70,14 +70,14 @@ public class InfluenceMapCreator
 		}
 	}
 
-	public void GetOtherReligionEdges(ref List<MapTile> _ownEdges)
+	public void GetOtherReligionEdges(ref List<MapTile> _otherEdges)
 	{
-		_ownEdges.Clear();
+		_otherEdges.Clear();
 		for (int i = 0; i < boarderTiles.Count; i++)
 		{
 			if (boarderTiles[i].ReligionId != baseReligionId)
 			{
-				_ownEdges.Add(boarderTiles[i]);
+				_otherEdges.Add(boarderTiles[i]);
 			}
 		}
 	}
