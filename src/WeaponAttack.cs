@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class WeaponAttack {
 	
 	private int religionId;
-	private int weaponType;
+	private int weaponId;
 
 	private GameObject model;
 	private GameObject bomb;
@@ -31,9 +31,9 @@ public class WeaponAttack {
 	private int halfPoints;
 	private int currentPoint;
 	
-	public WeaponAttack (int _religionId, int _weaponType, MapTile _target, HashSet<MapTile> _area, GameObject _model, GameObject _bomb, WeaponType _attackType) {
+	public WeaponAttack (int _religionId, int _weaponId, MapTile _target, HashSet<MapTile> _area, GameObject _model, GameObject _bomb, WeaponType _attackType) {
 		target = _target;
-		weaponType = _weaponType;
+		weaponId = _weaponId;
 		area = _area;
 		model = _model;
 		bomb = _bomb;
@@ -207,7 +207,7 @@ public class WeaponAttack {
 	
 	public void Save (int _id) {
 		List<object> data = new List<object>();
-		data.Add(weaponType);
+		data.Add(weaponId);
 		data.Add(religionId);
 		data.Add(target.ID);
 		
