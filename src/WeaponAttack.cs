@@ -244,7 +244,7 @@ public class WeaponAttack {
 			Vector3 _newPoint = _q * _attackTarget;
 			int _relativeAngle = Mathf.Abs(_angle);
 			
-			_newPoint = _newPoint + _newPoint.normalized * (Mathf.Pow((float)_relativeAngle / 90f, 4) * 1000);
+			_newPoint = _newPoint + _newPoint.normalized * (Mathf.Pow(_relativeAngle / 90f, 4) * 1000);
 			
 			_path.Add(_newPoint);
 			
