@@ -6,8 +6,8 @@ public class Firewall
 {
     private GameObject firewall;
 
-    private MapTile firstReligion;
-    private MapTile secondReligion;
+    private MapTile firstTile;
+    private MapTile secondTile;
 
     private Renderer renderer;
 
@@ -15,8 +15,8 @@ public class Firewall
 
     public Firewall( MapTile _first, MapTile _second )
     {
-        firstReligion = _first;
-        secondReligion = _second;
+        firstTile = _first;
+        secondTile = _second;
     }
 
     public GameObject Wall
@@ -34,31 +34,31 @@ public class Firewall
         firewall = _wall;
         renderer = firewall.GetComponentInChildren<Renderer>();
 
-        firewall.transform.position = firstReligion.Position;
+        firewall.transform.position = firstTile.Position;
 
-        Vector3 _halfPos = ( firstReligion.Position + secondReligion.Position ) / 2.0f;
+        Vector3 _halfPos = ( firstTile.Position + secondTile.Position ) / 2.0f;
 
         MeshFilter filter = firewall.transform.GetChild( 0 ).GetComponent<MeshFilter>();
 
-        List<Vector3> _boundsVertices = firstReligion.GetBoundsVertices();
+        List<Vector3> _boundsVertices = firstTile.GetBoundsVertices();
 
         _boundsVertices.Sort( delegate( Vector3 _first, Vector3 _second )
         {
-            if ( ( firstReligion.Position + _first - _halfPos ).magnitude < ( firstReligion.Position + _second - _halfPos ).magnitude )
+            if ( ( firstTile.Position + _first - _halfPos ).magnitude < ( firstTile.Position + _second - _halfPos ).magnitude )
             {
                 return -1;
             }
             else
             {
-                return ( firstReligion.Position + _first - _halfPos ).magnitude == ( firstReligion.Position + _second - _halfPos ).magnitude ? 0 : 1;
+                return ( firstTile.Position + _first - _halfPos ).magnitude == ( firstTile.Position + _second - _halfPos ).magnitude ? 0 : 1;
             }
         } );
 
         List<Vector3> _newVertices = new List<Vector3>();
         _newVertices.Add( _boundsVertices[0] );
-        _newVertices.Add( _boundsVertices[2] + ( firstReligion.Position + _boundsVertices[2] ).normalized * 8 );
+        _newVertices.Add( _boundsVertices[2] + ( firstTile.Position + _boundsVertices[2] ).normalized * 8 );
         _newVertices.Add( _boundsVertices[2] );
-        _newVertices.Add( _boundsVertices[0] + ( firstReligion.Position + _boundsVertices[0] ).normalized * 8 );
+        _newVertices.Add( _boundsVertices[0] + ( firstTile.Position + _boundsVertices[0] ).normalized * 8 );
 
         filter.mesh.vertices = _newVertices.ToArray();
         filter.mesh.RecalculateBounds();
@@ -69,7 +69,7 @@ public class Firewall
 
     public bool IsEqual( Firewall _other )
     {
-        if ( ( firstReligion == _other.firstReligion && secondReligion == _other.secondReligion ) || ( secondReligion == _other.firstReligion && firstReligion == _other.secondReligion ) )
+        if ( ( firstTile == _other.firstTile && secondTile == _other.secondTile ) || ( secondTile == _other.firstTile && firstTile == _other.secondTile ) )
         {
             return true;
         }
@@ -79,7 +79,7 @@ public class Firewall
 
     public bool IsValid()
     {
-        if ( firstReligion.ReligionId > 0 && secondReligion.ReligionId > 0 && firstReligion.ReligionId != secondReligion.ReligionId )
+        if ( firstTile.ReligionId > 0 && secondTile.ReligionId > 0 && firstTile.ReligionId != secondTile.ReligionId )
         {
             return true;
         }
