@@ -109,23 +109,23 @@ public class FirewallManager : MonoBehaviour
                     GameObject _wall;
                     Firewall _newFirewall;
 
-                    foreach ( MapTile _bannedReligionTiles in religionsToTiles[_religion] )
+                    foreach ( MapTile _religionTile in religionsToTiles[_religion] )
                     {
-                        foreach ( MapTile _neighbour in _bannedReligionTiles.GetNeighbours() )
+                        foreach ( MapTile _neighbour in _religionTile.GetNeighbours() )
                         {
-                            if ( _neighbour.IsWater() || !new Firewall( _bannedReligionTiles, _neighbour ).IsValid() )
+                            if ( _neighbour.IsWater() || !new Firewall( _religionTile, _neighbour ).IsValid() )
                             {
                                 continue;
                             }
 
-                            _newFirewall = currentFirewalls.FirstOrDefault( item => item.IsEqual( new Firewall( _bannedReligionTiles, _neighbour ) ) );
+                            _newFirewall = currentFirewalls.FirstOrDefault( item => item.IsEqual( new Firewall( _religionTile, _neighbour ) ) );
 
                             if ( _newFirewall == null )
                             {
                                 _wall = GetFreeWall();
                                 _wall.transform.parent = transform;
 
-                                _newFirewall = new Firewall( _bannedReligionTiles, _neighbour );
+                                _newFirewall = new Firewall( _religionTile, _neighbour );
                                 _newFirewall.AddWall( _wall );
 
                                 currentFirewalls.Add( _newFirewall );
