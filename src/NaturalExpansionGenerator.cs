@@ -67,22 +67,22 @@ public class NaturalExpansionGenerator
 	{
 		MapTile result = null;
 
-		int ind = -1, bestind = -1;
+		int ind = -1, prevind = -1;
 		float dist = 100f;
 		for (int i = 0; i < _nb.Count; i++)
 		{
 			float _currentDist = (_targetPoint - _nb[i].Position).magnitude;
 			if (_currentDist < dist && !_nb[i].IsWater() && !_path.Contains(_nb[i]))
 			{
-				bestind = ind;
+				prevind = ind;
 				ind = i;
 				dist = _currentDist;
 			}
 		}
 
-		if (Random.value < expansionCurvature && bestind >= 0)
+		if (Random.value < expansionCurvature && prevind >= 0)
 		{
-			return _nb[bestind];
+			return _nb[prevind];
 		}
 
 		if (ind >= 0)
