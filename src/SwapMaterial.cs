@@ -21,7 +21,7 @@ public class SwapMaterial : MonoBehaviour
 	/// Holds one table per look, each mapping an original material name to its replacement copy,
 	/// indexed by the number passed to Switch.
 	/// </summary>
-	Hashtable[]	  _replaceMatList = new Hashtable[ 0x7 ];
+	Hashtable[]	  _replaceMatList = new Hashtable[ 7 ];
 
 	//---------------------------------------------------
 	// Find every material. Duplicate each material and save the duplicates for later
