@@ -77,7 +77,7 @@ public class GlobeCamera : ACamera
 
 			float[] distances = new float[32];
 
-			distances[8] = currentFarClip * 0.83f;
+			distances[LayersDefined.MAP] = currentFarClip * 0.83f;
 
 			camera.layerCullDistances = distances;
 		}
