@@ -66,10 +66,9 @@ public class UIDragButton : UIButton
 			this.dragged = true;
 			if (this.playTweenOnDrag)
 			{
-				UIPlayTween[] components = base.GetComponents<UIPlayTween>();
-				foreach (UIPlayTween uIPlayTween in components)
+				foreach (UIPlayTween playTween in base.GetComponents<UIPlayTween>())
 				{
-					uIPlayTween.Play(true);
+					playTween.Play(true);
 				}
 			}
 			// Handlers read UIButton.current to see which button fired, so it is reset afterwards.
