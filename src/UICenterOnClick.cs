@@ -24,20 +24,20 @@ public class UICenterOnClick : MonoBehaviour
             UIPanel panel = NGUITools.FindInParents<UIPanel>(base.gameObject);
             if ((panel != null) && (panel.clipping != UIDrawCall.Clipping.None))
             {
-                UIScrollView component = panel.GetComponent<UIScrollView>();
+                UIScrollView scrollView = panel.GetComponent<UIScrollView>();
                 // Negating the item's panel-local position gives the panel position that puts the
                 // item at the origin, so an item at (120, -40) gives (-120, 40).
-                Vector3 vector = -panel.cachedTransform.InverseTransformPoint(base.transform.position);
+                Vector3 targetPos = -panel.cachedTransform.InverseTransformPoint(base.transform.position);
                 // Axes the scroll view cannot move along keep the panel's current value.
-                if (!component.canMoveHorizontally)
+                if (!scrollView.canMoveHorizontally)
                 {
-                    vector.x = panel.cachedTransform.localPosition.x;
+                    targetPos.x = panel.cachedTransform.localPosition.x;
                 }
-                if (!component.canMoveVertically)
+                if (!scrollView.canMoveVertically)
                 {
-                    vector.y = panel.cachedTransform.localPosition.y;
+                    targetPos.y = panel.cachedTransform.localPosition.y;
                 }
-                SpringPanel.Begin(panel.cachedGameObject, vector, 6f);
+                SpringPanel.Begin(panel.cachedGameObject, targetPos, 6f);
             }
         }
     }
