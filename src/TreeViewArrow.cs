@@ -12,13 +12,13 @@ public class TreeViewArrow : MonoBehaviour {
         transform.localPosition = _to.transform.localPosition - (_to.transform.localPosition - _from.transform.localPosition).normalized * ratio;
         _to.SetIncomingArrow(this);
         Vector2 up = new Vector2(0, 1);
-        bool goingLeft = false;
+        bool goingRight = false;
         if(_to.transform.localPosition.x > _from.transform.localPosition.x){
-            goingLeft = true;
+            goingRight = true;
             up.y = -1;
         }
         float angle = Vector2.Angle(_to.transform.localPosition - _from.transform.localPosition, up);
-        if(goingLeft)
+        if(goingRight)
             angle -= 180;
         transform.localRotation = Quaternion.Euler(0, 0, angle);
         arrowBody.SetDimensions((int)((_to.transform.localPosition - _from.transform.localPosition).magnitude) - 155, 50);
