@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -32,13 +33,20 @@ public class TokensTreeLogTests
     [Fact]
     public void GodTokensAppearAndHoldingOneAddsAToken()
     {
-        Play play = Started();
         // A token in view with more than half of its time left, so that it is still there when tapped.
-        play.Until(() => Play.IsActive("GodToken(Clone)") && InView(Host.Find("GodToken(Clone)").transform.position)
-            && SceneSetup.Get<Transform>(Play.Find<GodToken>("GodToken(Clone)"), "haze").localScale.y > 2.5f, 300);
+        Func<bool> tokenInView = () => Play.IsActive("GodToken(Clone)") && InView(Host.Find("GodToken(Clone)").transform.position)
+            && SceneSetup.Get<Transform>(Play.Find<GodToken>("GodToken(Clone)"), "haze").localScale.y > 2.5f;
+        // The player's one tile may be lost before a token shows (about one game in ten within 200 days), and the game
+        // ends there: the player begins a new one.
+        Play play = Started();
+        for (int game = 0; game < 3 && !tokenInView(); game++)
+        {
+            play.Until(() => tokenInView() || Play.IsActive("Restart"), 300);
+            if (Play.IsActive("Restart")) play = Started();
+        }
         Assert.Equal(0, GameManager.Instance.ReligionsManager.GetReligionTokens(1));
 
-        // The token is counted when the day ends; under load the game stretches its days, so wait for it.
+        // The token is counted when the day ends.
         play.Do("tap GodToken(Clone)").Until(() => GameManager.Instance.ReligionsManager.GetReligionTokens(1) > 0, 30);
         Assert.Equal(1, GameManager.Instance.ReligionsManager.GetReligionTokens(1));
         Assert.Equal("1", Play.Text("godTokensLabel"));
