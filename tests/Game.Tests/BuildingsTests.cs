@@ -31,16 +31,22 @@ public class BuildingsTests
         return play.Do("wait 1");
     }
 
-    /// <summary>A Temple bought from the menu and built on a free tile of the player's.</summary>
-    static MapTile Temple(Play play)
+    /// <summary>A building bought from the menu, and a free tile of the player's for it.</summary>
+    static MapTile Choose(Play play, string category, string building)
     {
         // A free tile of the player's that a tap reaches, lit when the placement begins: a new player's one tile may
         // carry the radial, whose expansion brings the next, and a god token may come over the one free tile while the
         // menu is open (it stays while the placement pauses the game): the player cancels and buys again once it has gone.
         Func<MapTile, bool> free = t => t.ReligionId == 1 && t.IsTilePossibleToPlace(1) && WorldTests.Tappable(t);
         for (int i = 0; i < 3 && !Map.MapTiles.Any(t => free(t) && Host.Lit(t)); i++)
-            Buy(play.Do(i > 0 ? "click CancelOperation" : "wait 1").Until(() => Map.MapTiles.Any(free)), "BUILDINGS", "TEMPLE");
-        MapTile tile = Free(play);
+            Buy(play.Do(i > 0 ? "click CancelOperation" : "wait 1").Until(() => Map.MapTiles.Any(free)), category, building);
+        return Free(play);
+    }
+
+    /// <summary>A Temple bought from the menu and built on a free tile of the player's.</summary>
+    static MapTile Temple(Play play)
+    {
+        MapTile tile = Choose(play, "BUILDINGS", "TEMPLE");
         play.Do("tap " + tile.ID, "click Accept");
         play.Until(() => tile.Building != null && !tile.Building.isBeingBuild);
         return tile;
@@ -55,7 +61,7 @@ public class BuildingsTests
         play.Do("click OK", "wait 1");
 
         int gold = Religions.GetReligionGold(1);
-        MapTile tile = Free(Buy(play, "EXPANSIONS", "MEDIUM RADIAL"));
+        MapTile tile = Choose(play, "EXPANSIONS", "MEDIUM RADIAL");
         play.Do("tap " + tile.ID, "click Accept");
         play.Until(() => tile.Building != null);
         Assert.Equal("Medium Radial", tile.Building.Name);
@@ -72,7 +78,7 @@ public class BuildingsTests
     public void ADirectionalExpansionAsksForADestinationOutsideTheTerritory()
     {
         Play play = Rich();
-        MapTile start = Free(Buy(play, "EXPANSIONS", "PILGRIM ROAD"));
+        MapTile start = Choose(play, "EXPANSIONS", "PILGRIM ROAD");
         play.Do("tap " + start.ID, "wait 1");
         Assert.Equal("CHOOSE\nA DESTINATION TILE.", Play.Find<UILabel>("BuildingPreview/tween/extraNote").text);
         HashSet<MapTile> area = new HashSet<MapTile>();
@@ -156,7 +162,7 @@ public class BuildingsTests
     /// <summary>A Medium Radial built at full speed, until its expansion has ended; its area is returned.</summary>
     static List<MapTile> Territory(Play play, out MapTile tile, out AExpansion radial)
     {
-        MapTile start = tile = Free(Buy(play, "EXPANSIONS", "MEDIUM RADIAL"));
+        MapTile start = tile = Choose(play, "EXPANSIONS", "MEDIUM RADIAL");
         play.Do("tap " + tile.ID, "click Accept", "slide timeSlider 1");
         play.Until(() => start.Building != null);
         AExpansion expansion = radial = tile.Building.BuildingExpansion;
@@ -224,7 +230,7 @@ public class BuildingsTests
         play.Do("click OK", "click CancelOperation", "wait 2");
         Assert.True(Religions.GetReligionGold(1) >= gold);
 
-        tile = Free(Buy(play, "EXPANSIONS", "MEDIUM RADIAL"));
+        tile = Choose(play, "EXPANSIONS", "MEDIUM RADIAL");
         play.Do("tap " + tile.ID, "wait 1");
         Job preview = SceneSetup.Get<Job>(SceneSetup.Get<ABaseActionState>(GameManager.Instance.ActionsStateMachine, "currentState"), "showRadialArea");
         play.Do("click CancelOperation", "wait 1");
